@@ -1,0 +1,10 @@
+namespace TormeTix.Common
+{
+    public enum EHelpState
+    {
+        IBAGeneralHelp,
+        StatusHelp,
+        MoreInfo
+
+    }
+}

@@ -1,0 +1,135 @@
+using System;
+using System.Linq;
+using System.Collections.ObjectModel;
+using AppTracResource;
+
+namespace braleLix
+{
+  public class PrintHistory : Collection<PrintHistoryItem>
+  {
+    public static PrintHistory getMostRecent(int count, PrintAppEvent appevent)
+    {
+
+      PrintHistory ph = new PrintHistory();
+      PrintEventList pList = new PrintEventList();
+
+      pList = pList.getEvents(0, count,appevent,Status.ALL);
+
+      ph = convertToHistory(pList);
+
+      return ph;
+    }
+
+    public static PrintHistory getAll(PrintAppEvent appevent)
+    {
+
+      PrintHistory ph = new PrintHistory();
+      PrintEventList pList = new PrintEventList();
+
+      pList = pList.getEvents(appevent, Status.ALL);
+
+      ph = convertToHistory(pList);
+
+      return ph;
+    }
+
+    public static PrintHistory getPrintHistoryByStatus(Status eStatus)
+    {
+
+      PrintHistory ph = new PrintHistory();
+      PrintEventList pList = new PrintEventList();
+
+      pList = pList.getEvents(PrintAppEvent.ALL, eStatus);
+
+      ph = convertToHistory(pList);
+
+      return ph;
+
+
+
+    }
+
+    public static PrintHistory getPrintHistoryByStatus(int count,Status eStatus)
+    {
+
+      PrintHistory ph = new PrintHistory();
+      PrintEventList pList = new PrintEventList();
+
+      pList = pList.getEvents(0,count,PrintAppEvent.ALL, eStatus);
+
+      ph = convertToHistory(pList);
+
+      return ph;
+
+
+
+    }
+
+
+
+    private static PrintHistory convertToHistory(PrintEventList pList)
+    {
+      PrintHistory ph = new PrintHistory();
+
+      if(pList.Count() > 0)
+      {
+        foreach (PrintEvent p in pList)
+        {
+          PrintHistoryItem item = new PrintHistoryItem();
+          item.appevent = p.appEvent;
+          item.printername = p.printerName;
+          item.date = p.timestamp.ToLongDateString() + ", " + p.timestamp.ToShortTimeString();
+          String id = p.id;
+
+          PrintApp app = new PrintApps().getApp(id);
+          if(app != null)
+          {
+            item.title = app.title;
+          }
+
+          //if print status is SUBSCRIPT then set isSubscribedPrint property to true
+          if(p.category == PrintCategory.SUBSCRIPTION)
+          {
+            item.isSubscribedPrint = true;
+          }
+          else
+          {
+            item.isSubscribedPrint = false;
+          }
+
+          ph.Add(item);
+        }
+      }
+
+      return ph;
+    }
+
+  }
+
+  public class PrintHistoryItem
+  {
+    public PrintAppEvent appevent 
+    { get; set; }
+
+    /// <summary>
+    /// true for subscribed prints, false for other prints
+    /// </summary>
+    public bool isSubscribedPrint
+    {
+      get;
+      set;
+    }
+
+    public string printername
+    { get; set; }
+
+    public string title
+    { get; set; }
+
+    public string date
+    { get; set; }
+
+  }
+
+
+}

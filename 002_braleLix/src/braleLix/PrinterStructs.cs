@@ -1,0 +1,48 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace braleLix
+{
+    public struct PRINTER_DEFAULTS
+    {
+        public int pDatatype;
+        public int pDevMode;
+        public int DesiredAccess;
+    }
+
+    internal struct PRINTER_INFO_2
+    {
+        [MarshalAs(UnmanagedType.LPStr)]
+        public string pServerName;
+        [MarshalAs(UnmanagedType.LPStr)]
+        public string pPrinterName;
+        [MarshalAs(UnmanagedType.LPStr)]
+        public string pShareName;
+        [MarshalAs(UnmanagedType.LPStr)]
+        public string pPortName;
+        [MarshalAs(UnmanagedType.LPStr)]
+        public string pDriverName;
+        [MarshalAs(UnmanagedType.LPStr)]
+        public string pComment;
+        [MarshalAs(UnmanagedType.LPStr)]
+        public string pLocation;
+        public IntPtr pDevMode;
+        [MarshalAs(UnmanagedType.LPStr)]
+        public string pSepFile;
+        [MarshalAs(UnmanagedType.LPStr)]
+        public string pPrintProcessor;
+        [MarshalAs(UnmanagedType.LPStr)]
+        public string pDatatype;
+        [MarshalAs(UnmanagedType.LPStr)]
+        public string pParameters;
+        public IntPtr pSecurityDescriptor;
+        public int Attributes;
+        public int Priority;
+        public int DefaultPriority;
+        public int StartTime;
+        public int UntilTime;
+        public int Status;
+        public int cJobs;
+        public int AveragePPM;
+    }
+}
