@@ -286,7 +286,7 @@ namespace braleLix
                     //download a salesforce catalog (IXVEVO Secure launcher) or a rover catalog (BPW)
                     if (appSettings.CatalogURL == "")
                     {
-                        printApps = new RoverPrintApp().RoverGet_Catalog(group, out roverresult, orig_catalog_lastupdated, UIstatusCallback);
+                        printApps = new RoverPrintApp().RoverGet_Catalog(group, ref roverresult, orig_catalog_lastupdated, UIstatusCallback);
 
                     }
                     else
@@ -294,7 +294,7 @@ namespace braleLix
                         printApps = new PrintApp().DownloadCatalog(appSettings.CatalogURL, out roverresult);
                         if (printApps == null)
                         {
-                            printApps = new RoverPrintApp().RoverGet_Catalog(group, out roverresult, orig_catalog_lastupdated, UIstatusCallback);
+                            printApps = new RoverPrintApp().RoverGet_Catalog(group, ref roverresult, orig_catalog_lastupdated, UIstatusCallback);
                         }
 
                     }

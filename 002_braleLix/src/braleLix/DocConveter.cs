@@ -11,7 +11,7 @@ using System.Runtime.InteropServices;
 
 using Microsoft.Win32;
 using System.Windows.Controls;
-using AppTracResource;
+using braleLixResources;
 using System.Windows.Forms;
 
 

@@ -30,6 +30,29 @@ namespace braleLix
             {
                 documentPrinted = true;
             }
+
+            /// <summary>
+            /// Prints a web page or HTML file on the given printer: the browser prints to the default
+            /// printer, so that printer is made the default while the page prints.
+            /// </summary>
+            public void Print(string url, string printerName)
+            {
+                documentLoaded = false;
+                documentPrinted = false;
+                string defaultPrinter = new PrinterSettings().PrinterName;
+                Printing.ResetDefaultPrinter(printerName);
+                using (WebBrowser ie = new WebBrowser())
+                {
+                    ie.DocumentCompleted += (sender, e) => { object loadedUrl = e.Url; ie_DocumentComplete(ie, ref loadedUrl); };
+                    ie.Navigate(url);
+                    while (!documentLoaded)
+                        Application.DoEvents();
+                    ie.Print();
+                    // WebBrowser.Print returns once the print template has been torn down.
+                    ie_PrintTemplateTeardown(ie);
+                }
+                Printing.ResetDefaultPrinter(defaultPrinter);
+            }
             /// <summary>
             /// Open printer preferences
             /// </summary>

@@ -713,7 +713,7 @@ namespace braleLix
 
         public Publication_MetaData()
         {
-            String sDateNow = Utilities.Date_Now_Formatted();
+            String sDateNow = Utilities.Date_Now_Formatted().ToString();
             this.created_timestamp = Utilities.DateTimeToXMLDate(DateTime.MinValue); 
             this.last_updated_timestamp = Utilities.DateTimeToXMLDate(DateTime.MinValue); 
             this.schema_version = "0";

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Collections.ObjectModel;
-using AppTracResource;
+using braleLixResources;
 
 namespace braleLix
 {

@@ -13,7 +13,6 @@ using System.Runtime.InteropServices;
 using System.Drawing;
 using System.Drawing.Printing;
 using PXCView36;
-using braleLix.Utilities;
 using System.Windows.Forms;
 
 namespace braleLix
@@ -148,7 +147,7 @@ namespace braleLix
             {
                 // PrintPdfFile records the error in its own status and rethrows, so PJStatus here
                 // still holds the initial status and receives the message from this catch.
-                Utilities.Utilities.LogException(sDebugMessage, e, "");
+                Utilities.LogException(sDebugMessage, e, "");
                 PJStatus.SetErrMsg(e, sDebugMessage);
                 e = null;
             }
@@ -181,7 +180,7 @@ namespace braleLix
            }
             catch (Exception e)
             {
-                Utilities.Utilities.LogException(sDebugMessage, e, "");
+                Utilities.LogException(sDebugMessage, e, "");
                 PJStatus.SetErrMsg(e, sDebugMessage);
                 e = null;               
             }
@@ -269,7 +268,7 @@ namespace braleLix
                     objPD.Document.PrinterSettings.Copies = (short)1;
                     WindowWrapper mainWindow;
 
-                    mainWindow = Utilities.Utilities.GetParentWindowforADialog();
+                    mainWindow = Utilities.GetParentWindowforADialog();
 
                     log.WriteDebugEntry("PDFXChange.cs: PrintPdfFile() :: Show Print dialog ", "");
                     SolteLor.record("Call Open Print Dialog", false, "");
@@ -454,7 +453,7 @@ namespace braleLix
 
                 sDebug = sDebug + "TrackerX_pr(left=" + rc.left.ToString() + ", right=" + rc.right.ToString() + 
                     "; Width=" + rc.top.ToString() + ", Height=" + rc.bottom.ToString() + ")";
-                Utilities.Utilities.LogMessage(sDebug, "", true);
+                Utilities.LogMessage(sDebug, "", true);
 
                 int structsize = Marshal.SizeOf(rc);
                 // The library takes the rectangle by pointer, so it is copied into unmanaged

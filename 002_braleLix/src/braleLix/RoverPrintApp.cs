@@ -762,7 +762,7 @@ namespace braleLix
             try
             {
                 GetURLString = Utilities.GetRoverBaseURL(_settings) + api;
-                GetURLString += SaveImagetoPath;
+                GetURLString += "?name=" + Uri.EscapeDataString(imagename);
 
                 System.IO.Stream outStreamResponse = null;
                 RoverResult = Http_API.HTTP_Get(GetURLString, out outStreamResponse);

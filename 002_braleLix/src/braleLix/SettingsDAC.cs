@@ -586,6 +586,10 @@ namespace braleLix
                 {
                     xdocument.Descendants("GlobalSettings").Single().Add(new XElement("RoverURL", settings.RoverURL.ToString()));
                 }
+                else
+                {
+                    xdocument.Descendants("GlobalSettings").Single().Element("RoverURL").SetValue(settings.RoverURL.ToString());
+                }
 
                 sDebugInfo += "Save CatalogURL " + Environment.NewLine;
                 if (xdocument.Descendants("GlobalSettings").Single().Element("CatalogURL") == null)

@@ -83,10 +83,10 @@ namespace braleLix
             {
                 String subscriptionFilePath = Utilities.getSubscriptionPath();
                 XDocument xdoc = XDocument.Load(subscriptionFilePath);
-                // An element with no printApp_ID child makes Element return null and .Value throw,
+                // An element with no publication-id child makes Element return null and .Value throw,
                 // which ends in the catch below.
                 IEnumerable<XElement> results = xdoc.Descendants("subscription")
-                                                    .Where(x => x.Element("printApp_ID").Value == PrintApp_id);
+                                                    .Where(x => x.Element("publication-id").Value == PrintApp_id);
                 Subscriptions subs = getSubscriptionsFromXList(results);
 
                 // With several matches only the first in document order is returned; with none,

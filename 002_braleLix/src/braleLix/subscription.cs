@@ -192,6 +192,8 @@ namespace braleLix
             this.date_lastPrinted = DateTime.MinValue; 
             
             this.widowsSecheduleTaskName = "";
+            this.days = new Days();
+            this.sections = new Sections();
         }
 
         #endregion

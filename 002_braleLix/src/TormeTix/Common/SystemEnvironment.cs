@@ -170,7 +170,7 @@ namespace TormeTix.Common
                 if (!string.IsNullOrEmpty(description) && !string.IsNullOrEmpty(info))
                 {
                     const int MaxLength = 30;
-                    systemInformation = description.PadRight(MaxLength, Utilities.WhiteChar) + info;
+                    systemInformation = description.PadRight(MaxLength, TormeTixCommonMethods.WhiteChar) + info;
                 }
             }
             catch
