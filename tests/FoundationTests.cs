@@ -54,6 +54,7 @@ namespace braleLix.Tests
             settings.MissedDeliverAction = eMissedDeliveryAction.Skip;
             settings.SaveSettings();
 
+            new Settings("");
             Settings reread = new Settings("");
             Assert.True(reread.isFavourite("pub1"));
             Assert.False(reread.isFavourite("pub2"));

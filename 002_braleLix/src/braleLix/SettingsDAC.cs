@@ -114,9 +114,10 @@ namespace braleLix
                 }
 
                 XDocument xdocument = XDocument.Load(sPath);
-                loadGlobalSettings(xdocument, ref settings);
+                // The print apps and printers are loaded first: loading the global settings may save them all.
                 loadPrintAPPSettings(xdocument, ref settings);
                 loadPrinterInfoCollection(xdocument, ref settings);
+                loadGlobalSettings(xdocument, ref settings);
             }
             catch (Exception ex)
             {

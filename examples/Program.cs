@@ -1,0 +1,88 @@
+using System;
+using System.Linq;
+using braleLix;
+
+namespace example
+{
+    /// <summary>
+    /// Calls the library as the programs do, one verb a job, and prints what it returns.
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string verb = args.Length > 0 ? args[0] : "";
+            Catalog catalog = new Catalog();
+            switch (verb)
+            {
+                case "download":
+                    ROVER_RESULT result = catalog.DownloadCatalog("", Status);
+                    Console.WriteLine("result: " + result + "; new catalog: " + catalog.IsNewUpdatedCatalog);
+                    Print(catalog.getAllApps());
+                    return result == ROVER_RESULT.OK ? 0 : 1;
+                case "list":
+                    Print(catalog.getAllApps(args.Length > 1 ? Parse<eOrderBy>(args[1]) : eOrderBy.eOrderBy_Date_Asc));
+                    return 0;
+                case "show":
+                    PrintApp app = catalog.getApp(args[1]);
+                    if (app == null) { Console.WriteLine("no publication " + args[1]); return 1; }
+                    Console.WriteLine(app.printApp_ID + ": " + app.title + " (" + app.printAppType + "), expires " + app.ExpiryDate.ToString("yyyy-MM-dd"));
+                    Console.WriteLine("sections: " + string.Join(", ", app.sections.Select(s => s.section_ID)));
+                    Console.WriteLine("tags: " + string.Join(", ", app.tags.Select(t => t.name)));
+                    Console.WriteLine("icon: " + app.default_icon);
+                    Console.WriteLine("samples: " + string.Join(", ", app.Print_Samples));
+                    Console.WriteLine("splash: " + (app.BPW_Splash1 == null ? "none" : app.BPW_Splash1.Width + "x" + app.BPW_Splash1.Height));
+                    return 0;
+                case "type":
+                    Print(catalog.getAppsByAppType(Parse<ePrintAppType>(args[1]), eOrderBy.eOrderBy_Alphabetically_Asc));
+                    return 0;
+                case "tag":
+                    Print(catalog.getTaggedApps(args[1]));
+                    return 0;
+                case "tags":
+                    Console.WriteLine(string.Join(", ", catalog.getAllTags().Select(t => t.name)));
+                    return 0;
+                case "favourites":
+                    Print(catalog.getFavouriteApps(eOrderBy.eOrderBy_Alphabetically_Asc));
+                    return 0;
+                case "scheduled":
+                    Print(catalog.getScheduledApps(eOrderBy.eOrderBy_Alphabetically_Asc));
+                    return 0;
+                case "favourite":
+                    catalog.updatePrintApp_IsFavourite(args[1], args[2] == "on");
+                    Console.WriteLine(args[1] + " favourite: " + new Settings("").isFavourite(args[1]));
+                    return 0;
+                case "subscription":
+                    catalog.updatePrintApp_HasSubscription(args[1], true, args[2] == "on");
+                    Console.WriteLine(args[1] + " subscription on: " + new Settings("").isSubscriptionOn(args[1]));
+                    return 0;
+                case "missed":
+                    Settings settings = new Settings("");
+                    settings.MissedDeliverAction = Parse<eMissedDeliveryAction>(args[1]);
+                    settings.SaveSettings();
+                    Console.WriteLine("missed delivery action: " + new Settings("").MissedDeliverAction);
+                    return 0;
+                default:
+                    Console.Error.WriteLine("verbs: download | list [eOrderBy] | show <id> | type <ePrintAppType> | tag <tag> | tags"
+                        + " | favourites | scheduled | favourite <id> on|off | subscription <id> on|off | missed <eMissedDeliveryAction>");
+                    return 2;
+            }
+        }
+
+        private static void Status(string message, bool allProcessed, ROVER_RESULT networkStatus, bool hasExpired)
+        {
+            Console.WriteLine("status: " + message + (networkStatus == null ? "" : " [" + networkStatus + "]"));
+        }
+
+        private static void Print(PrintApps apps)
+        {
+            foreach (PrintApp app in apps.printApps)
+                Console.WriteLine(app.printApp_ID + "\t" + app.title);
+        }
+
+        private static T Parse<T>(string name)
+        {
+            return (T)Enum.Parse(typeof(T), name, true);
+        }
+    }
+}
