@@ -62,9 +62,35 @@ namespace example
                     settings.SaveSettings();
                     Console.WriteLine("missed delivery action: " + new Settings("").MissedDeliverAction);
                     return 0;
+                case "subscribe":
+                    Subscription sub = new Subscription(args[1]);
+                    foreach (string day in args[2].Split(',').Where(d => d != "none"))
+                        sub.days.Add(new Day(day));
+                    sub.print_time = args[3];
+                    sub.printer_name = args.Length > 4 ? args[4] : "";
+                    bool saved = sub.save(catalog);
+                    Console.WriteLine("saved: " + saved + "; subscribed: " + new Settings("").hasSubscription(args[1]));
+                    return saved ? 0 : 1;
+                case "due":
+                    foreach (Subscription missed in new Subscriptions().GetMissedPrintableSubscriptions())
+                        Console.WriteLine("missed\t" + missed.printApp_ID + "\tlast printed " + missed.date_lastPrinted);
+                    foreach (Subscription prefetch in new Subscriptions().GetPrefetchable_Subscriptions(null))
+                        Console.WriteLine("prefetch\t" + prefetch.printApp_ID + "\tat " + prefetch.print_time);
+                    return 0;
+                case "skip":
+                    Subscriptions due = new Subscriptions().GetMissedPrintableSubscriptions();
+                    due.SkipSubscriptions();
+                    Console.WriteLine("skipped " + due.Count);
+                    return 0;
+                case "cancel":
+                    RoverPrintApp rover = (RoverPrintApp)catalog.getApp(args[1]);
+                    bool cancelled = rover.RoverPost_SubscriptionCancel(rover.GetSubscription());
+                    Console.WriteLine("cancelled: " + cancelled + " [" + rover.RoverResult + "]");
+                    return cancelled ? 0 : 1;
                 default:
                     Console.Error.WriteLine("verbs: download | list [eOrderBy] | show <id> | type <ePrintAppType> | tag <tag> | tags"
-                        + " | favourites | scheduled | favourite <id> on|off | subscription <id> on|off | missed <eMissedDeliveryAction>");
+                        + " | favourites | scheduled | favourite <id> on|off | subscription <id> on|off | missed <eMissedDeliveryAction>"
+                        + " | subscribe <id> <days,...|none> <time> [printer] | due | skip | cancel <id>");
                     return 2;
             }
         }

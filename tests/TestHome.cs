@@ -18,6 +18,12 @@ namespace braleLix.Tests
             Directory.CreateDirectory(Home);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Home);
             Environment.SetEnvironmentVariable("SCHTASKS_DIR", Path.Combine(Home, "tasks"));
+            // The schtasks stand-in (stubs/schtasks) answers the library's scheduled tasks.
+            string schtasks = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(new Uri(typeof(TestHome).Assembly.CodeBase).LocalPath),
+                "..", "..", "stubs", "schtasks"));
+            string path = Environment.GetEnvironmentVariable("PATH") ?? "";
+            if (!path.Contains(schtasks))
+                Environment.SetEnvironmentVariable("PATH", schtasks + Path.PathSeparator + path);
         }
 
         public virtual void Dispose()

@@ -44,7 +44,7 @@ namespace pelneTix
         public delegate PrintJob_Status Run_PrintNow_Delegate(PrintApp app, UpdateUI_Delegate UIstatusCallback);
         private static PrintJob_Status Run_PrintNow(PrintApp app, UpdateUI_Delegate UIstatusCallback)
         {
-            PrintJob_Status printStatus = new PrintJob_Status(PrintCategory.Subscription);
+            PrintJob_Status printStatus = new PrintJob_Status(PrintCategory.SUBSCRIPTION);
 
             try
             {

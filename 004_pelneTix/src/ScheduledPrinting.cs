@@ -209,7 +209,7 @@ namespace pelneTix
         public delegate PrintJob_Status Run_PrintSubscription_Delegate(PrintApp app, Subscription sub, string sPrinterName, UpdateUI_Delegate UI_statusCallback);
         private PrintJob_Status Run_PrintSubscription(PrintApp app, Subscription sub, string sPrinterName, UpdateUI_Delegate UIstatusCallback)
         {
-            PrintJob_Status printStatus = new PrintJob_Status(PrintCategory.Subscription);
+            PrintJob_Status printStatus = new PrintJob_Status(PrintCategory.SUBSCRIPTION);
 
             try
             {
