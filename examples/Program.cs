@@ -82,6 +82,22 @@ namespace example
                     due.SkipSubscriptions();
                     Console.WriteLine("skipped " + due.Count);
                     return 0;
+                case "deliver":
+                    // As the scheduler's ScheduledDelivery: print the missed subscriptions, prefetch the upcoming ones.
+                    Subscriptions missedSubs = new Subscriptions().GetMissedPrintableSubscriptions();
+                    foreach (Subscription missedSub in missedSubs)
+                    {
+                        PrintJob_Status printed = catalog.getApp(missedSub).printScheduled(missedSub, missedSub.printer_name, Status);
+                        Console.WriteLine("printed " + missedSub.printApp_ID + ": " + printed.status + ", " + printed.numPagesPrinted
+                            + " pages on " + printed.PrinterName + (printed.serrmsg == "" ? "" : " (" + printed.serrmsg + ")"));
+                    }
+                    foreach (Subscription prefetchSub in new Subscriptions().GetPrefetchable_Subscriptions(missedSubs))
+                    {
+                        string jobId = "", pdf = "";
+                        bool fetched = catalog.getApp(prefetchSub).PreFetchSubscriptionContent(prefetchSub, ref jobId, ref pdf, Status);
+                        Console.WriteLine("prefetched " + prefetchSub.printApp_ID + ": " + fetched + " " + jobId + " " + pdf);
+                    }
+                    return 0;
                 case "cancel":
                     RoverPrintApp rover = (RoverPrintApp)catalog.getApp(args[1]);
                     bool cancelled = rover.RoverPost_SubscriptionCancel(rover.GetSubscription());
@@ -90,7 +106,7 @@ namespace example
                 default:
                     Console.Error.WriteLine("verbs: download | list [eOrderBy] | show <id> | type <ePrintAppType> | tag <tag> | tags"
                         + " | favourites | scheduled | favourite <id> on|off | subscription <id> on|off | missed <eMissedDeliveryAction>"
-                        + " | subscribe <id> <days,...|none> <time> [printer] | due | skip | cancel <id>");
+                        + " | subscribe <id> <days,...|none> <time> [printer] | due | deliver | skip | cancel <id>");
                     return 2;
             }
         }

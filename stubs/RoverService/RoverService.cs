@@ -102,7 +102,7 @@ namespace RoverService
                     Record(context, body, 204);
                     break;
                 case "/job/status":
-                    Record(context, body, 204);
+                    Record(context, body, 200);
                     break;
                 case "/job/create":
                     string jobId;
@@ -156,7 +156,8 @@ namespace RoverService
         {
             lock (Recorded) Recorded.Add(body);
             Console.WriteLine("RECORDED " + context.Request.Url.AbsolutePath + " " + body.ToString(SaveOptions.DisableFormatting));
-            Reply(context, status, "text/plain", new byte[0]);
+            if (status == 204) Reply(context, status, "text/plain", new byte[0]);
+            else ReplyXml(context, status, new XElement("result", new XElement("code", 0)));
         }
 
         private void ReplyFile(HttpListenerContext context, string relativePath)
