@@ -87,9 +87,7 @@ namespace example
                     Subscriptions missedSubs = new Subscriptions().GetMissedPrintableSubscriptions();
                     foreach (Subscription missedSub in missedSubs)
                     {
-                        PrintJob_Status printed = catalog.getApp(missedSub).printScheduled(missedSub, missedSub.printer_name, Status);
-                        Console.WriteLine("printed " + missedSub.printApp_ID + ": " + printed.status + ", " + printed.numPagesPrinted
-                            + " pages on " + printed.PrinterName + (printed.serrmsg == "" ? "" : " (" + printed.serrmsg + ")"));
+                        Report(missedSub.printApp_ID, catalog.getApp(missedSub).printScheduled(missedSub, missedSub.printer_name, Status));
                     }
                     foreach (Subscription prefetchSub in new Subscriptions().GetPrefetchable_Subscriptions(missedSubs))
                     {
@@ -98,6 +96,11 @@ namespace example
                         Console.WriteLine("prefetched " + prefetchSub.printApp_ID + ": " + fetched + " " + jobId + " " + pdf);
                     }
                     return 0;
+                case "print":
+                    // As garteZa's print now: the print dialog asks for the printer.
+                    return Report(args[1], catalog.getApp(args[1]).printNow(Status));
+                case "printfile":
+                    return Report(args[2], ((RoverPrintApp)catalog.getApp(args[1])).printFile(args[2], Status));
                 case "cancel":
                     RoverPrintApp rover = (RoverPrintApp)catalog.getApp(args[1]);
                     bool cancelled = rover.RoverPost_SubscriptionCancel(rover.GetSubscription());
@@ -106,7 +109,7 @@ namespace example
                 default:
                     Console.Error.WriteLine("verbs: download | list [eOrderBy] | show <id> | type <ePrintAppType> | tag <tag> | tags"
                         + " | favourites | scheduled | favourite <id> on|off | subscription <id> on|off | missed <eMissedDeliveryAction>"
-                        + " | subscribe <id> <days,...|none> <time> [printer] | due | deliver | skip | cancel <id>");
+                        + " | subscribe <id> <days,...|none> <time> [printer] | due | deliver | skip | print <id> | printfile <id> <pdf> | cancel <id>");
                     return 2;
             }
         }
@@ -114,6 +117,13 @@ namespace example
         private static void Status(string message, bool allProcessed, ROVER_RESULT networkStatus, bool hasExpired)
         {
             Console.WriteLine("status: " + message + (networkStatus == null ? "" : " [" + networkStatus + "]"));
+        }
+
+        private static int Report(string what, PrintJob_Status printed)
+        {
+            Console.WriteLine("printed " + what + ": " + printed.status + ", " + printed.numPagesPrinted
+                + " pages on " + printed.PrinterName + (printed.serrmsg == "" ? "" : " (" + printed.serrmsg + ")"));
+            return printed.status == braleLix.Status.ERROR ? 1 : 0;
         }
 
         private static void Print(PrintApps apps)

@@ -23,6 +23,7 @@ namespace braleLix
             content_window = new Content_Window();
             bpw_pub_data = new BPW_Pub_data();
             printAppType = ePrintAppType.ALL;
+            RoverResult = ROVER_RESULT.OK;
         }
 
         #region catalog fields
