@@ -100,7 +100,12 @@ namespace example
                     // As garteZa's print now: the print dialog asks for the printer.
                     return Report(args[1], catalog.getApp(args[1]).printNow(Status));
                 case "printfile":
-                    return Report(args[2], ((RoverPrintApp)catalog.getApp(args[1])).printFile(args[2], Status));
+                    if (args.Length < 4)
+                        return Report(args[2], ((RoverPrintApp)catalog.getApp(args[1])).printFile(args[2], Status));
+                    // As a scheduled print of local contents: no dialog, the given printer.
+                    Contents contents = new Contents();
+                    contents.Add(new Content(eContentType.PDF, args[2], args[2], eContentLocationType.LOCAL, args[1]));
+                    return Report(args[2], contents.print_WithoutDialog(args[3]));
                 case "cancel":
                     RoverPrintApp rover = (RoverPrintApp)catalog.getApp(args[1]);
                     bool cancelled = rover.RoverPost_SubscriptionCancel(rover.GetSubscription());
@@ -109,7 +114,7 @@ namespace example
                 default:
                     Console.Error.WriteLine("verbs: download | list [eOrderBy] | show <id> | type <ePrintAppType> | tag <tag> | tags"
                         + " | favourites | scheduled | favourite <id> on|off | subscription <id> on|off | missed <eMissedDeliveryAction>"
-                        + " | subscribe <id> <days,...|none> <time> [printer] | due | deliver | skip | print <id> | printfile <id> <pdf> | cancel <id>");
+                        + " | subscribe <id> <days,...|none> <time> [printer] | due | deliver | skip | print <id> | printfile <id> <file> [printer] | cancel <id>");
                     return 2;
             }
         }

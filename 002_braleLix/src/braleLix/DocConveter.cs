@@ -106,7 +106,7 @@ namespace braleLix
 
       }
 
-
+      this._bFinished = true;
       return bRetVal;
     }
     private string GetNameOfFile(string sPath)

@@ -335,6 +335,7 @@ namespace braleLix
                 }
                 else
                 {
+                    pd.PrinterSettings.PrinterName = _printername;
                     pd.Print();
                     pjstatus = new PrintJob_Status(Status.SUCCESS, _printername, PrintAppEvent.PRINT, iError, "");
                 }
