@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using braleLix;
+using IBAppClasses;
+using TormeTix.RalnoLin.Devices;
 
 namespace example
 {
@@ -106,6 +108,40 @@ namespace example
                     Contents contents = new Contents();
                     contents.Add(new Content(eContentType.PDF, args[2], args[2], eContentLocationType.LOCAL, args[1]));
                     return Report(args[2], contents.print_WithoutDialog(args[3]));
+                case "devices":
+                    using (DeviceController devices = new DeviceController())
+                    {
+                        Console.WriteLine("devices: " + devices.GetNumberOfDevices());
+                        foreach (Device device in devices.GetSupportedDeviceList())
+                            Console.WriteLine(device.PrinterName + "\t" + device.ConnectionType);
+                    }
+                    return 0;
+                case "device":
+                    using (DeviceController printer = new DeviceController(args[1], EProtocolType.HPLedm1Protocol))
+                    {
+                        bool connected = printer.IsDeviceConnected();
+                        Console.WriteLine("connected: " + connected);
+                        PrinterInfo info = printer.GetPrinterInfo();
+                        Console.WriteLine("model: " + info.PrinterModelName + ", serial " + info.PrinterSerialNumber
+                            + ", firmware " + info.FirmwareVersion + " (" + info.FirmwareType + ")");
+                        foreach (SupplyInfo supply in printer.GetSuppliesInfoList())
+                            Console.WriteLine("supply: " + supply.SupplyType + " " + supply.CL + "% " + supply.SupplyDescription
+                                + ", " + supply.Sku + ", yield " + supply.Yield + " " + supply.YieldUnit + ", " + supply.CartridgeStatus);
+                        Console.WriteLine("black: " + printer.GetSupplyInfo(ESupplyColor.Black).CL + "%");
+                        Console.WriteLine("firmware: " + printer.GetFWVersionFromDevice() + ", MAC " + printer.GetMacAddressFromDevice());
+                        Console.WriteLine("communication software update: " + printer.UpdateDeviceCommunicationSW());
+                        if (args.Length > 2)
+                            Console.WriteLine("firmware update: " + printer.UpdateDeviceFW(args[1], EfwType.HPHostBasedFW, args[2])
+                                + ", now " + printer.GetFWVersionFromDevice());
+                        return connected ? 0 : 1;
+                    }
+                case "usb":
+                    if (args.Length > 2)
+                        hp_USB.USB.Root = args[2];
+                    string manufacturer = "", product = "", serial = "";
+                    bool found = new hp_USB.GetUSB_INFO().GetUSB_Info(args[1], ref manufacturer, ref product, ref serial);
+                    Console.WriteLine(found ? "found: " + manufacturer + " " + product + " serial " + serial : "not found: " + args[1]);
+                    return found ? 0 : 1;
                 case "cancel":
                     RoverPrintApp rover = (RoverPrintApp)catalog.getApp(args[1]);
                     bool cancelled = rover.RoverPost_SubscriptionCancel(rover.GetSubscription());
@@ -114,7 +150,8 @@ namespace example
                 default:
                     Console.Error.WriteLine("verbs: download | list [eOrderBy] | show <id> | type <ePrintAppType> | tag <tag> | tags"
                         + " | favourites | scheduled | favourite <id> on|off | subscription <id> on|off | missed <eMissedDeliveryAction>"
-                        + " | subscribe <id> <days,...|none> <time> [printer] | due | deliver | skip | print <id> | printfile <id> <file> [printer] | cancel <id>");
+                        + " | subscribe <id> <days,...|none> <time> [printer] | due | deliver | skip | print <id> | printfile <id> <file> [printer] | cancel <id>"
+                        + " | devices | device <printer> [firmware file] | usb <product> [sysfs root]");
                     return 2;
             }
         }

@@ -50,14 +50,15 @@ namespace braleLix.Tests
         // Under Mono the conversion stops where it asks System.Printing (WPF) for the default printer;
         // every Office type must still finish and report why.
         [Fact]
-        public void AnOfficeFileConversionFinishesAndReportsItsError()
+        public async Task AnOfficeFileConversionFinishesAndReportsItsError()
         {
             foreach (string name in new[] { "letter.docx", "sheet.xlsx", "slides.pptx" })
             {
                 Task<PrintJob_Status> print = Task.Run(() => PrintScheduled(Write(name, "content")));
-                Assert.True(print.Wait(20000), name + " never finished converting");
-                Assert.Equal(Status.ERROR, print.Result.status);
-                Assert.NotEqual("", print.Result.serrmsg);
+                Assert.True(print == await Task.WhenAny(print, Task.Delay(20000)), name + " never finished converting");
+                PrintJob_Status status = await print;
+                Assert.Equal(Status.ERROR, status.status);
+                Assert.NotEqual("", status.serrmsg);
             }
         }
     }

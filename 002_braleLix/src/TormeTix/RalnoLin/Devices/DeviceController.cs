@@ -6,7 +6,7 @@ using System.Text;
 using System.Security.Permissions;
 using System.Globalization;
 using System.Windows.Forms;
-using Microsoft.Practices.EnterpriseLibrary.ExceptionHandling;
+using IBAppClasses;
 
 namespace TormeTix.RalnoLin.Devices
 {
@@ -655,7 +655,7 @@ namespace TormeTix.RalnoLin.Devices
                         if (eStatus == 0)
                         {
                             Device _Device = null;
-                            Int32 lpDev = unmgPtr.ToInt32();
+                            Int64 lpDev = unmgPtr.ToInt64();
                             Type type = typeof(Device);
                             int sz = Marshal.SizeOf(type);
 
@@ -753,7 +753,7 @@ namespace TormeTix.RalnoLin.Devices
                         if (eStatus == 0 && len > 0)
                         {
                             SupplyInfo _supplyInfoPtr = null;
-                            Int32 lpData = unmgPtr.ToInt32();
+                            Int64 lpData = unmgPtr.ToInt64();
                             Type type = typeof(SupplyInfo);
                             int sz = Marshal.SizeOf(type);
                             for (int i = 0; i < nCount; i++)
