@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using braleLix;
 using IBAppClasses;
+using TormeTix.Common;
 using TormeTix.RalnoLin.Devices;
 
 namespace example
@@ -142,6 +143,42 @@ namespace example
                     bool found = new hp_USB.GetUSB_INFO().GetUSB_Info(args[1], ref manufacturer, ref product, ref serial);
                     Console.WriteLine(found ? "found: " + manufacturer + " " + product + " serial " + serial : "not found: " + args[1]);
                     return found ? 0 : 1;
+                case "update":
+                    Console.WriteLine("should update: " + catalog.Updater_ShouldIUpdateSoftware());
+                    if (args.Length > 1)
+                        Update(catalog, args[1]);
+                    Settings updated = new Settings("");
+                    Console.WriteLine("last checked " + updated.Version_LastChecked + ", current " + updated.Version_Current
+                        + ", postponed " + updated.Update_Postponed);
+                    return 0;
+                case "history":
+                    int count = args.Length > 1 ? int.Parse(args[1]) : 10;
+                    Console.WriteLine("most recent:");
+                    Print(PrintHistory.getMostRecent(count, PrintAppEvent.ALL));
+                    Console.WriteLine("prints:");
+                    Print(PrintHistory.getAll(PrintAppEvent.PRINT));
+                    Console.WriteLine("errors:");
+                    Print(PrintHistory.getPrintHistoryByStatus(braleLix.Status.ERROR));
+                    PrintEvent last = new PrintEvent().getLastEvent();
+                    Console.WriteLine("last event: " + (last == null ? "none" : last.id + " " + last.appEvent + " " + last.status));
+                    return 0;
+                case "crm":
+                    if (args.Length > 1)
+                    {
+                        // As Printing.TEST records the printer it printed on.
+                        CRMItem crm = new CRMItem();
+                        crm.InitPrinterDetails(args[1]);
+                        crm.WriteCRMData();
+                    }
+                    foreach (CRMItem item in new CRMList().getCRMItems())
+                        Console.WriteLine(item.TimeLogged + "\t" + item.Printername + "\t" + item.Product_found + "\t" + item.language + "-" + item.country);
+                    return 0;
+                case "common":
+                    Console.WriteLine(args[1] + " in hex: " + TormeTixCommonMethods.ConvertDecimalToHex(args[1])
+                        + ", padded " + TormeTixCommonMethods.FormatToZeroPadding(TormeTixCommonMethods.ConvertDecimalToHex(args[1])));
+                    foreach (string line in SystemEnvironment.OnetimeSystemEnvironmentData.Concat(SystemEnvironment.ApplicationEnvironmentData))
+                        Console.WriteLine(line);
+                    return 0;
                 case "cancel":
                     RoverPrintApp rover = (RoverPrintApp)catalog.getApp(args[1]);
                     bool cancelled = rover.RoverPost_SubscriptionCancel(rover.GetSubscription());
@@ -151,7 +188,8 @@ namespace example
                     Console.Error.WriteLine("verbs: download | list [eOrderBy] | show <id> | type <ePrintAppType> | tag <tag> | tags"
                         + " | favourites | scheduled | favourite <id> on|off | subscription <id> on|off | missed <eMissedDeliveryAction>"
                         + " | subscribe <id> <days,...|none> <time> [printer] | due | deliver | skip | print <id> | printfile <id> <file> [printer] | cancel <id>"
-                        + " | devices | device <printer> [firmware file] | usb <product> [sysfs root]");
+                        + " | devices | device <printer> [firmware file] | usb <product> [sysfs root]"
+                        + " | update [yes|no|later] | history [count] | crm [printer] | common <decimal>");
                     return 2;
             }
         }
@@ -159,6 +197,36 @@ namespace example
         private static void Status(string message, bool allProcessed, ROVER_RESULT networkStatus, bool hasExpired)
         {
             Console.WriteLine("status: " + message + (networkStatus == null ? "" : " [" + networkStatus + "]"));
+        }
+
+        // As the updater window's yes, no and later buttons.
+        private static void Update(Catalog catalog, string answer)
+        {
+            string frequency = catalog.update_Frequency;
+            if (answer == "yes")
+            {
+                string package = catalog.Updater_DownloadUpdater(Status);
+                Console.WriteLine("downloaded: " + package);
+                if (package == "") return;
+                catalog.Updater_UpdateSettings(true);
+            }
+            else if (answer == "no")
+                catalog.Updater_UpdateSettings(false);
+            else
+            {
+                Settings settings = new Settings("");
+                settings.Update_Postponed = true;
+                settings.SaveSettings();
+                frequency = catalog.update_postponed_frequency;
+            }
+            new WindowsScheduler().CreateWindowsScheduleForUpdater(frequency);
+        }
+
+        private static void Print(PrintHistory history)
+        {
+            foreach (PrintHistoryItem item in history)
+                Console.WriteLine(item.date + "\t" + item.title + "\t" + item.appevent + "\t" + item.printername
+                    + (item.isSubscribedPrint ? "\tsubscription" : ""));
         }
 
         private static int Report(string what, PrintJob_Status printed)

@@ -16,8 +16,19 @@ namespace braleLix
         internal bool save(CRMItem crm)
         {
             bool bRet = false;
-
-
+            try
+            {
+                //newest first: getLastCRMItem reads the first item
+                string crmPath = Utilities.getCRMFilePath();
+                XDocument xdoc = XDocument.Load(crmPath);
+                xdoc.Element("CRM").AddFirst(createCRMItem(crm));
+                xdoc.Save(crmPath);
+                bRet = true;
+            }
+            catch (Exception e)
+            {
+                Utilities.LogException("CRMItemDAC:save", e);
+            }
             return bRet;
         }
 

@@ -33,7 +33,7 @@ namespace braleLix
                 if (appEvent != PrintAppEvent.ALL)
                     eventList = eventList.Where(x => x.Element("appEvent").Value == appEvent.ToString());
 
-                eventList = eventList.Where((el, idx) => idx >= startcount && idx <= startcount + count);
+                eventList = eventList.Where((el, idx) => idx >= startcount && idx < startcount + count);
 
                 if (status != Status.ALL)
                     eventList = eventList.Where(x => x.Element("status").Value == status.ToString());

@@ -81,7 +81,7 @@ namespace braleLix
           item.date = p.timestamp.ToLongDateString() + ", " + p.timestamp.ToShortTimeString();
           String id = p.id;
 
-          PrintApp app = new PrintApps().getApp(id);
+          PrintApp app = new Catalog().getApp(id);
           if(app != null)
           {
             item.title = app.title;
