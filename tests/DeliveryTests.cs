@@ -10,14 +10,7 @@ namespace braleLix.Tests
         [Fact]
         public void AMissedSubscriptionPrintsOnItsPrinterAndIsNoLongerMissed()
         {
-            Catalog catalog = new Catalog();
-            catalog.DownloadCatalog("");
-            DateTime due = DateTime.Now.AddMinutes(-30);
-            Subscription sub = new Subscription("puzzles");
-            sub.days.Add(new Day(due.DayOfWeek));
-            sub.print_time = due.ToString("HH:mm");
-            sub.printer_name = "PDF";
-            Assert.True(sub.save(catalog));
+            SaveMissedSubscription("puzzles");
 
             Subscription missed = new Subscriptions().GetMissedPrintableSubscriptions().Single();
             PrintJob_Status status = new Catalog().getApp(missed).printScheduled(missed, missed.printer_name);

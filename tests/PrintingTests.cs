@@ -99,14 +99,7 @@ namespace braleLix.Tests
         [Fact]
         public void APrefetchedPdfIsPrintedAtTheScheduledTimeWithoutFetchingAgain()
         {
-            Catalog catalog = new Catalog();
-            catalog.DownloadCatalog("");
-            DateTime due = DateTime.Now.AddMinutes(-30);
-            Subscription sub = new Subscription("news-daily");
-            sub.days.Add(new Day(due.DayOfWeek));
-            sub.print_time = due.ToString("HH:mm");
-            sub.printer_name = "PDF";
-            Assert.True(sub.save(catalog));
+            Subscription sub = SaveMissedSubscription("news-daily");
             RoverPrintApp app = (RoverPrintApp)new Catalog().getApp("news-daily");
             string jobId = "", pdf = "";
             Assert.True(app.PreFetchSubscriptionContent(sub, ref jobId, ref pdf));

@@ -44,6 +44,20 @@ namespace braleLix.Tests
                 + "<SchedulingRandomBackOffMins>0</SchedulingRandomBackOffMins>" + extra + "</GlobalSettings></settings>");
         }
 
+        // A subscription on printer PDF whose print time, today, passed half an hour ago.
+        protected Subscription SaveMissedSubscription(string id)
+        {
+            Catalog catalog = new Catalog();
+            catalog.DownloadCatalog("");
+            DateTime due = DateTime.Now.AddMinutes(-30);
+            Subscription sub = new Subscription(id);
+            sub.days.Add(new Day(due.DayOfWeek));
+            sub.print_time = due.ToString("HH:mm");
+            sub.printer_name = "PDF";
+            Xunit.Assert.True(sub.save(catalog));
+            return sub;
+        }
+
         public override void Dispose()
         {
             Rover.Stop();
