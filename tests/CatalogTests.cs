@@ -46,6 +46,14 @@ namespace braleLix.Tests
         }
 
         [Fact]
+        public void AStoredCatalogWithNoPublicationsKeepsItsMetaData()
+        {
+            File.WriteAllText(Utilities.getCatalogPath(), "<publications><meta><last-updated-timestamp>2026-12-01T06:00:00Z"
+                + "</last-updated-timestamp></meta></publications>");
+            Assert.Equal(new System.DateTime(2026, 12, 1, 6, 0, 0), new Catalog().last_updated.ToUniversalTime());
+        }
+
+        [Fact]
         public void CatalogUrlSettingLoadsALocalCatalogFile()
         {
             WriteSettings("http://127.0.0.1:1", "<CatalogURL>" + CatalogCopy + "</CatalogURL>");
@@ -61,7 +69,8 @@ namespace braleLix.Tests
             Catalog catalog = new Catalog();
             Assert.Equal(new[] { "puzzles", "news-daily", "recipes" }, Ids(catalog.getAllApps(eOrderBy.eOrderBy_Alphabetically_Asc)));
             Assert.Equal(new[] { "recipes", "news-daily", "puzzles" }, Ids(catalog.getAllApps(eOrderBy.eOrderBy_Alphabetically_Des)));
-            Assert.Equal(new[] { "puzzles", "recipes", "news-daily" }, Ids(catalog.getAllApps(eOrderBy.eOrderBy_Date_Asc)));
+            Assert.Equal(new[] { "puzzles", "news-daily", "recipes" }, Ids(catalog.getAllApps(eOrderBy.eOrderBy_Date_Asc)));
+            Assert.Equal(new[] { "recipes", "news-daily", "puzzles" }, Ids(catalog.getAllApps(eOrderBy.eOrderBy_Date_Desc)));
             Assert.Equal(new[] { "recipes", "news-daily", "puzzles" }, Ids(catalog.getAllApps(eOrderBy.eOrderBy_Featured_Asc)));
             Assert.Equal(new[] { "recipes", "puzzles", "news-daily" }, Ids(catalog.getAllApps(eOrderBy.eOrderBy_Popular_Asc)));
             Assert.Equal(new[] { "recipes" }, Ids(catalog.getAppsByAppType(ePrintAppType.PERSONAL, eOrderBy.eOrderBy_Date_Asc)));
@@ -84,6 +93,7 @@ namespace braleLix.Tests
             Assert.Equal(new[] { "puzzles" }, Ids(catalog.getFavouriteApps(eOrderBy.eOrderBy_Date_Asc)));
             Assert.Equal(new[] { "recipes" }, Ids(catalog.getScheduledApps(eOrderBy.eOrderBy_Date_Asc)));
             Assert.False(new Settings("").isSubscriptionOn("recipes"));
+            Assert.True(new Settings("").isSubscriptionOn("puzzles"));
             new Catalog().updatePrintApp_IsFavourite("puzzles", false);
             Assert.Empty(new Catalog().getFavouriteApps(eOrderBy.eOrderBy_Date_Asc).printApps);
         }

@@ -44,9 +44,6 @@ namespace braleLix.Tests
             {
                 Assert.Equal(LoyaltyError.ErrorSuccess, printer.UpdateDeviceCommunicationSW());
                 Assert.Equal(LoyaltyError.ErrorFail, printer.UpdateDeviceFW("PDF", EfwType.HPHostBasedFW, Path.Combine(Home, "none.bin")));
-            }
-            using (DeviceController printer = Printer("PDF"))
-            {
                 Assert.Equal(LoyaltyError.ErrorSuccess, printer.UpdateDeviceFW("PDF", EfwType.HPHostBasedFW, firmware));
                 Assert.Equal("FW-9.9.9", printer.GetFWVersionFromDevice());
             }
@@ -90,6 +87,7 @@ namespace braleLix.Tests
                 Assert.True(new GetUSB_INFO().GetUSB_Info("DeskJet 3630", ref manufacturer, ref product, ref serial));
                 Assert.Equal("HP/DeskJet 3630/CN123", manufacturer + "/" + product + "/" + serial);
                 Assert.False(new GetUSB_INFO().GetUSB_Info("LaserJet", ref manufacturer, ref product, ref serial));
+                Assert.False(new GetUSB_INFO().GetUSB_Info("HP DeskJet 3630 series", ref manufacturer, ref product, ref serial));
             }
             finally
             {

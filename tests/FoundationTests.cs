@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Xml.Linq;
 using Xunit;
@@ -24,6 +25,14 @@ namespace braleLix.Tests
             DateTime when = new DateTime(2026, 3, 4, 5, 6, 7, DateTimeKind.Utc);
             Assert.Equal(when, Utilities.XMLDateToDateTime(Utilities.DateTimeToXMLDate(when)));
             Assert.Equal(DateTime.MaxValue, Utilities.XMLDateToDateTime("not a date", DateTime.MaxValue));
+        }
+
+        [Fact]
+        public void TimingStepsTakeShortDescriptions()
+        {
+            SolteLor.record("START");
+            SolteLor.record("END");
+            SolteLor.record("Done");
         }
 
         [Fact]
@@ -61,6 +70,29 @@ namespace braleLix.Tests
             Assert.Equal("http://127.0.0.1:1/second", reread.RoverURL);
             Assert.Equal(eMissedDeliveryAction.Skip, reread.MissedDeliverAction);
             Assert.Equal(settings.ApplicationGUID, reread.ApplicationGUID);
+        }
+
+        [Fact]
+        public void StoredAppDatesAndPrintersSurviveASaveInAnyCulture()
+        {
+            File.WriteAllText(Utilities.getSettingsFilePath(), "<settings><GlobalSettings/><printApps><printApp><printApp_ID>pub1</printApp_ID>"
+                + "<isFavourite>true</isFavourite><last_printdate>2026-12-18T10:00:00</last_printdate></printApp></printApps><printers><printer>"
+                + "<name>PDF</name><model>Model X</model><serial_number>SN1</serial_number><manafacturer>Maker</manafacturer></printer></printers></settings>");
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                new Settings("").SaveSettings();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+
+            Settings reread = new Settings("");
+            Assert.True(reread.isFavourite("pub1"));
+            Assert.Equal("Model X", reread.GetPrinterInfo("PDF").model);
+            Assert.Equal("Maker", reread.GetPrinterInfo("PDF").manafacturer);
         }
     }
 }

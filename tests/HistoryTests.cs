@@ -18,6 +18,7 @@ namespace braleLix.Tests
             Assert.Equal(new[] { "Weekly Recipes", "Daily News" }, PrintHistory.getAll(PrintAppEvent.PRINT).Select(h => h.title).ToArray());
             PrintHistoryItem failed = PrintHistory.getPrintHistoryByStatus(Status.ERROR).Single();
             Assert.True(failed.isSubscribedPrint);
+            Assert.Equal(new[] { "Brain Puzzles" }, PrintHistory.getPrintHistoryByStatus(1, Status.SUCCESS).Select(h => h.title).ToArray());
             Assert.Equal("recipes", new PrintEvent().getLastEvent().id);
         }
 

@@ -70,6 +70,19 @@ namespace braleLix.Tests
         }
 
         [Fact]
+        public void PrintNowWaitsForContentTheServiceIsStillMaking()
+        {
+            RoverPrintApp app = DownloadedApp("news-daily");
+            Rover.JobReadySeconds = 1;
+            PrintJob_Status status;
+            using (AnswerPrintDialogs())
+                status = app.printNow();
+
+            Assert.True(Status.SUCCESS == status.status, status.serrmsg);
+            Assert.Equal(3, status.numPagesPrinted);
+        }
+
+        [Fact]
         public void PrintFilePrintsALocalPdf()
         {
             PrintJob_Status status;
@@ -78,6 +91,13 @@ namespace braleLix.Tests
 
             Assert.True(Status.SUCCESS == status.status, status.serrmsg);
             Assert.Equal(2, status.numPagesPrinted);
+
+            string broken = Path.Combine(Home, "broken.pdf");
+            File.WriteAllText(broken, "not a PDF");
+            using (AnswerPrintDialogs())
+                status = DownloadedApp("news-daily").printFile(broken);
+            Assert.Equal(Status.ERROR, status.status);
+            Assert.Contains("could not be opened", status.serrmsg);
         }
 
         [Fact]

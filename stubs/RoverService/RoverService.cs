@@ -21,11 +21,14 @@ namespace RoverService
         private readonly HttpListener _listener = new HttpListener();
         private readonly string _catalogPath;
         private readonly Dictionary<string, XElement> _jobs = new Dictionary<string, XElement>();
+        private readonly Dictionary<string, DateTime> _jobsReady = new Dictionary<string, DateTime>();
         private readonly Dictionary<string, XElement> _subscriptions = new Dictionary<string, XElement>();
         private int _lastJob;
 
         public string BaseUrl { get; private set; }
         public List<XElement> Recorded { get; private set; }
+        // How long a job's content takes to be made; until then /job/get answers 202 Accepted with the seconds left.
+        public int JobReadySeconds { get; set; }
 
         public RoverServer(int port, string catalogPath)
         {
@@ -106,14 +109,27 @@ namespace RoverService
                     break;
                 case "/job/create":
                     string jobId;
-                    lock (_jobs) { jobId = "job-" + (++_lastJob); _jobs[jobId] = body; }
+                    lock (_jobs)
+                    {
+                        jobId = "job-" + (++_lastJob);
+                        _jobs[jobId] = body;
+                        _jobsReady[jobId] = DateTime.UtcNow.AddSeconds(JobReadySeconds);
+                    }
                     ReplyXml(context, 200, new XElement("job-create-response",
                         new XElement("job-id", jobId), new XElement("delay-seconds", 0)));
                     break;
                 case "/job/get":
                     XElement job;
-                    lock (_jobs) _jobs.TryGetValue((string)body.Element("job-id") ?? "", out job);
+                    DateTime ready;
+                    lock (_jobs)
+                    {
+                        _jobs.TryGetValue((string)body.Element("job-id") ?? "", out job);
+                        _jobsReady.TryGetValue((string)body.Element("job-id") ?? "", out ready);
+                    }
                     if (job == null) Reply(context, 404, "text/plain", Encoding.UTF8.GetBytes("no such job"));
+                    else if (ready > DateTime.UtcNow)
+                        ReplyXml(context, 202, new XElement("job-get-response",
+                            new XElement("delay-seconds", (int)Math.Ceiling((ready - DateTime.UtcNow).TotalSeconds))));
                     else Reply(context, 200, "application/pdf", BuildJobPdf(job));
                     break;
                 default:

@@ -156,8 +156,11 @@ namespace braleLix
 
     private void WaitForApp(string sOutputFileName)
     {
+      DateTime giveUp = DateTime.Now.AddMinutes(2);
       while (!System.IO.File.Exists(sOutputFileName))
       {
+        if (DateTime.Now > giveUp)
+          throw new TimeoutException("The converted file did not appear: " + sOutputFileName);
         System.Threading.Thread.Sleep(500);
       }
 

@@ -73,9 +73,9 @@ namespace braleLix
                 }
 
                 if (strA < strB)
-                    return 1;
-                else if (strA > strB)
                     return -1;
+                else if (strA > strB)
+                    return 1;
                 else
                     return 0;
             }

@@ -101,13 +101,11 @@ namespace braleLix
                 //publications list
                 IEnumerable<XElement> xPrintApps = xdocument.Descendants("publication");
                 printApps = getPrintAppsFromXlist(xPrintApps);
-                // getPrintAppsFromXlist returns null when there are no publications, so an empty
-                // catalog returns here without reading meta or bpw-group-data, even if those
-                // elements exist.
+                // getPrintAppsFromXlist returns null when there are no publications: the catalog is
+                // empty, and its meta and bpw-group-data are still read below.
                 if (printApps == null)
                 {
-                    Utilities.LogException("Failed To load Print APPs");
-                    return new PrintApps();
+                    printApps = new PrintApps();
                 }
                 //load catalog metadata
                 if (xdocument.Descendants("meta").Count() <= 0)
@@ -372,8 +370,7 @@ namespace braleLix
         /// <returns></returns>
         private static PrintApps getPrintAppsFromXlist(IEnumerable<XElement> xPrintApps)
         {
-            // Null is returned for a null or empty list, and getPrintApps relies on that to tell
-            // an empty catalog from a loaded one.
+            // Null is returned for a null or empty list; getPrintApps then starts an empty catalog.
             PrintApps printApps = null;
             try
             {

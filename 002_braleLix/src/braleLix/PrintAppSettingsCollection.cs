@@ -69,7 +69,7 @@ namespace braleLix
             }
             if (!found)
             {
-                PrintAppSettings newSetting = new PrintAppSettings(printApp_ID, bFavourite, false, false, DateTime.MinValue);
+                PrintAppSettings newSetting = new PrintAppSettings(printApp_ID, bFavourite, false, true, DateTime.MinValue);
                 Add(newSetting);
             }
         }

@@ -33,10 +33,10 @@ namespace braleLix
                 if (appEvent != PrintAppEvent.ALL)
                     eventList = eventList.Where(x => x.Element("appEvent").Value == appEvent.ToString());
 
-                eventList = eventList.Where((el, idx) => idx >= startcount && idx < startcount + count);
-
                 if (status != Status.ALL)
                     eventList = eventList.Where(x => x.Element("status").Value == status.ToString());
+
+                eventList = eventList.Where((el, idx) => idx >= startcount && idx < startcount + count);
 
 
                 eventlist = getEventsFromXList(eventList);

@@ -32,13 +32,13 @@ namespace braleLix
         double m_PageWidth;
         double m_PageHeight;
         /// <summary>
-        /// Total page count read in PrintPdfFile; the page handler stops requesting pages once
-        /// m_PrintedPageCount reaches it.
+        /// Total page count read in PrintPdfFile, or the last page of a range chosen in the dialog;
+        /// the page handler stops requesting pages once m_PrintedPageCount reaches it.
         /// </summary>
         int m_PagesCountToPrint;
         /// <summary>
-        /// Pages rendered so far in the current job, reset to 0 before each job and advanced once
-        /// per PrintPage event, so its value minus one is the zero-based page being drawn.
+        /// Reset to 0 before each job (to the first page of a chosen range, less one) and advanced
+        /// once per PrintPage event, so its value minus one is the zero-based page being drawn.
         /// </summary>
         int m_PrintedPageCount;
         /// <summary>
@@ -130,7 +130,8 @@ namespace braleLix
                 m_PrintedPageCount = 0;
                 SolteLor.record("Printing PDF : Open PDF", false, "");
                 sDebugMessage += "Opening PDF. ";
-                OpenPDF();
+                if (!OpenPDF())
+                    throw new System.IO.IOException("The PDF could not be opened: " + FileName);
                 sDebugMessage += "Opened PDF. ";
                 SolteLor.record("Printing PDF : Opened PDF", false, "");
 
@@ -168,7 +169,8 @@ namespace braleLix
                 m_title = sTitle;
                 m_PrintedPageCount = 0;
                 sDebugMessage += "Opening PDF. ";
-                OpenPDF();
+                if (!OpenPDF())
+                    throw new System.IO.IOException("The PDF could not be opened: " + FileName);
                 sDebugMessage += "Opened PDF. ";
                 sDebugMessage += "Print PDF. ";
 
@@ -215,12 +217,9 @@ namespace braleLix
 
             double ratio = width / height;
             // Example: 792 by 612 gives 1.29 and switches to landscape, while 612 by 792 gives
-            // 0.77 and a square page gives 1.0, both leaving the setting alone; this only ever
-            // sets true, never false.
-            if (ratio > 1.2)
-            {
-                m_DocToPrint.DefaultPageSettings.Landscape = true;
-            }
+            // 0.77 and a square page gives 1.0, both portrait; the shared PrintDocument is set
+            // either way, so an earlier landscape PDF does not carry over.
+            m_DocToPrint.DefaultPageSettings.Landscape = ratio > 1.2;
         }
 
 
@@ -279,12 +278,20 @@ namespace braleLix
                     {
                         nCopies = objPD.PrinterSettings.Copies;
                         GetPrintJobInfo();
-                        // Print() raises all PrintPage events before it returns, so
-                        // m_PrintedPageCount holds the rendered page count when the status is
-                        // built; for example 3 pages and 2 copies are reported as 6.
+                        // A page range chosen in the dialog starts the page handler at FromPage
+                        // and stops it after ToPage.
+                        if (objPD.PrinterSettings.PrintRange == PrintRange.SomePages)
+                        {
+                            m_PrintedPageCount = objPD.PrinterSettings.FromPage - 1;
+                            m_PagesCountToPrint = Math.Min(objPD.PrinterSettings.ToPage, m_PagesCountToPrint);
+                        }
+                        int nFirstPage = m_PrintedPageCount;
+                        // Print() raises all PrintPage events before it returns, so the pages
+                        // rendered are counted when the status is built; for example 3 pages and
+                        // 2 copies are reported as 6.
                         m_DocToPrint.Print();
                         PJStatus = new PrintJob_Status(Status.SUCCESS, objPD.PrinterSettings.PrinterName.ToString(),
-                            PrintAppEvent.PRINT, m_PrintedPageCount * nCopies, "");
+                            PrintAppEvent.PRINT, (m_PrintedPageCount - nFirstPage) * nCopies, "");
                     }
                     else
                     {
@@ -417,8 +424,8 @@ namespace braleLix
                 // The rectangle starts at the printable offset rather than at the sheet corner.
                 OriginalPaintableRect.X = pMarginSize.Width;
                 OriginalPaintableRect.Y = pMarginSize.Height;
-                OriginalPaintableRect.Width = OriginalPaintableRect.Left + pPrintableAreaSize.Width;
-                OriginalPaintableRect.Height = OriginalPaintableRect.Y + pPrintableAreaSize.Height;
+                OriginalPaintableRect.Width = pPrintableAreaSize.Width;
+                OriginalPaintableRect.Height = pPrintableAreaSize.Height;
                 sDebug = sDebug + "or_prect(x=" + OriginalPaintableRect.X.ToString() + ", y=" +
                    OriginalPaintableRect.Y.ToString() + "; Width=" + OriginalPaintableRect.Width.ToString()
                    + ", Height=" + OriginalPaintableRect.Height.ToString() + ")";

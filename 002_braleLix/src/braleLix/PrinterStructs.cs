@@ -5,8 +5,8 @@ namespace braleLix
 {
     public struct PRINTER_DEFAULTS
     {
-        public int pDatatype;
-        public int pDevMode;
+        public IntPtr pDatatype;
+        public IntPtr pDevMode;
         public int DesiredAccess;
     }
 

@@ -995,7 +995,7 @@ namespace braleLix
                             break; //Silent Failure -> They Tried, we didn't get it, so we'll pick it up later.   (this was added after Beta)
 
                         iPDFretrysACCEPTED++;
-                        XDocument xmlOutput = HTTP_API.GetXDocFromResponseMessage(myHttpMsg);
+                        XDocument xmlOutput = XDocument.Load(outStreamResponse);
 
                         //Content not available yet -> sleep until it should be
                         string waitTimeoutput = xmlOutput.Descendants("delay-seconds").First().Value;

@@ -42,7 +42,7 @@ namespace braleLix
 
 
                     itemModel.Element("isSubscriptionOn").SetValue(px.isSubscriptionOn.ToString());
-                    itemModel.Element("last_printdate").SetValue(px.last_printdate.ToString());
+                    itemModel.Element("last_printdate").SetValue(px.last_printdate);
                     printApps.Add(itemModel);
 
 
@@ -122,6 +122,7 @@ namespace braleLix
             catch (Exception ex)
             {
                 Utilities.LogException("EXCEPTION : loadSettings() => " + ex.Message + ex.ToString(), "");
+                return false;
             }
             return true;
         }
@@ -426,7 +427,9 @@ namespace braleLix
                     {
                         PrinterModelInfo m = new PrinterModelInfo();
                         if (pr.Element("name") != null) m.name = pr.Element("name").Value ;
+                        if (pr.Element("model") != null) m.model = pr.Element("model").Value;
                         if (pr.Element("serial_number") != null) m.serial_number = pr.Element("serial_number").Value;
+                        if (pr.Element("manafacturer") != null) m.manafacturer = pr.Element("manafacturer").Value;
                         settings.AddPrinterInfo(m);
                     }
                 }

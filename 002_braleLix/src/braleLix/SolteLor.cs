@@ -49,11 +49,11 @@ namespace braleLix
         {
             dtFin = DateTime.Now;
             current = DateTime.Now;
-            // The span is measured from the last record() or init, not from dtStart. Only its
-            // Seconds component (0-59) is printed, so 75 seconds shows as 15.
+            // The span is measured from the last record() or init, not from dtStart, in whole
+            // seconds, so 75 seconds shows as 75.
             TimeSpan span = current - last;
             string strLog = "***TIMER Finishing ** " + Environment.NewLine;
-            strLog += "Time elapsed Since Start of time  =>" + span.Seconds + "seconds and " + span.Milliseconds + " millesends" + Environment.NewLine;
+            strLog += "Time elapsed Since Start of time  =>" + (int)span.TotalSeconds + "seconds and " + span.Milliseconds + " millesends" + Environment.NewLine;
 
             LogMessage log = new LogMessage();
             log.WriteDebugEntry(strLog);
@@ -72,10 +72,9 @@ namespace braleLix
                 Utilities.LogMessage(desc , PrintAppID, true);
             }
 
-            // desc must be at least six characters long, because the FINISH check below takes six
-            // characters. Shorter text throws ArgumentOutOfRangeException. The START check runs
-            // before the entry is built, so a START line is already indented one level deeper.
-            if (desc.Substring(0, 5).ToUpper().CompareTo("START") == 0)
+            // The START check runs before the entry is built, so a START line is already indented
+            // one level deeper.
+            if (desc.ToUpper().StartsWith("START"))
             {
                 indent++;
             }
@@ -90,20 +89,20 @@ namespace braleLix
             last = DateTime.Now;
             TimeSpan totaleTime = current - dtStart;
             
-            // Hours are dropped: a span of 1h 2m 5s gives 125.
-            int secs =  span.Minutes * 60 + span.Seconds ;            
-            int totalSecs = totaleTime.Minutes * 60 + totaleTime.Seconds;
+            // Whole seconds: a span of 1h 2m 5s gives 3725.
+            int secs = (int)span.TotalSeconds;
+            int totalSecs = (int)totaleTime.TotalSeconds;
             
             strLog += retstr + "TimeSpan Elapsed since last call  =>" + secs  + " seconds and " + span.Milliseconds + " millisecs" + Environment.NewLine;
             strLog += retstr + "Time elapsed Since Start of time  =>" + totalSecs + " seconds and " + totaleTime.Milliseconds+ " millisecs" + Environment.NewLine;
 
             timings += strLog + Environment.NewLine;
 
-            if (desc.Substring(0, 3).ToUpper().CompareTo("END") == 0)
+            if (desc.ToUpper().StartsWith("END"))
             {
                 indent--;
             }
-            if (desc.Substring(0, 6).ToUpper().CompareTo("FINISH") == 0)
+            if (desc.ToUpper().StartsWith("FINISH"))
             {
                 indent--;
             }

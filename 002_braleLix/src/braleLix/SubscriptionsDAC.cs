@@ -169,6 +169,8 @@ namespace braleLix
                         // Built before the file is loaded, so serialization work stays separate
                         // from the file read.
                         XElement subscriptionxml = createSubscription(subscription);
+                        if (subscriptionxml == null)
+                            throw new InvalidOperationException("The subscription could not be serialized");
                         XDocument xdoc = XDocument.Load(filepath);
                         IEnumerable<XElement> results = xdoc.Descendants("subscription").Where(x => x.Element("id").Value == subscription.subscription_ID);
                         // Matching is on the id child against subscription_ID. Single() throws if

@@ -106,7 +106,7 @@ namespace hp_USB
           {
             USB.USBDevice device = port.GetDevice();
 
-            if (strSearchforDeviceProduct.Contains(device.DeviceProduct))
+            if ((device.DeviceProduct ?? "").Contains(strSearchforDeviceProduct))
             {
               FoundUSBDevice = device;
               this.strDeviceFound = FoundUSBDevice.ToString(0);

@@ -903,9 +903,9 @@ namespace TormeTix.RalnoLin.Devices
                     if (eStatus == 0)
                     {
                         eStatus = SafeNativeMethods.FWUpdatePost(m_pNativeFWUpdaterObj);
-                        SafeNativeMethods.DisposeFWUpdaterFactoryClass(m_pNativeFWUpdaterObj);
-                        m_pNativeFWUpdaterObj = IntPtr.Zero;
                     }
+                    SafeNativeMethods.DisposeFWUpdaterFactoryClass(m_pNativeFWUpdaterObj);
+                    m_pNativeFWUpdaterObj = IntPtr.Zero;
                 }
                 WriteDetailLogs("UpdateDeviceFW status = " + (eStatus).ToString());
                 WriteStatusLogs("Exiting DeviceController :: UpdateDeviceFW() ");
