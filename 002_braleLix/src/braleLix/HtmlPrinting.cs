@@ -88,6 +88,8 @@ namespace braleLix
             bool bShowPrintDialog = false;
             bool bPrintfinished = false;
             PrintJob_Status ret_printed_Status;
+            String sPrinterName = "";
+            String sDefaultPrinter = "";
 
             public PrintJob_Status Print(String htmlFilename, String Printername)
             {
@@ -95,9 +97,17 @@ namespace braleLix
                 ret_printed_Status = new PrintJob_Status(PrintCategory.PRINTAPP);
                 bPrintfinished = false;
                 bShowPrintDialog = false;
+                sPrinterName = Printername;
                 if (Printername == "")
                 {
                     bShowPrintDialog = true;
+                }
+                else
+                {
+                    // The browser prints on the default printer: the one named is the default
+                    // until the page has printed.
+                    sDefaultPrinter = new PrinterSettings().PrinterName;
+                    Printing.ResetDefaultPrinter(Printername);
                 }
                 webBrowserForPrinting = new WebBrowser();
                 webBrowserForPrinting.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler(PrintDocument);
@@ -131,6 +141,11 @@ namespace braleLix
                 else
                 {
                     wb.Print();
+                    Printing.ResetDefaultPrinter(sDefaultPrinter);
+                    // The status handed back by Print is the one that tells the outcome.
+                    ret_printed_Status.status = Status.SUCCESS;
+                    ret_printed_Status.PrinterName = sPrinterName;
+                    ret_printed_Status.printEvent = PrintAppEvent.PRINT;
                 }
                 wb.Dispose();
             }
@@ -141,21 +156,24 @@ namespace braleLix
 
         public class MyWebBrowser : WebBrowser
         {
+            private String d = "";
 
             public void Print(PrinterSettings ps, String htmlfile)
             {
 
                 PrinterSettings cleanUpPs = new PrinterSettings();
-                String d = cleanUpPs.PrinterName;
+                d = cleanUpPs.PrinterName;
                 SetAsDefaultPrinter(ps.PrinterName);
-                OpenPrinterPropertiesDialog(cleanUpPs);
+                OpenPrinterPropertiesDialog(ps);
                 this.Url = new System.Uri(htmlfile);
+                this.DocumentCompleted -= new WebBrowserDocumentCompletedEventHandler(PrintDocument);
                 this.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler(PrintDocument);
-                SetAsDefaultPrinter(d);
             }
             private void PrintDocument(object sender, WebBrowserDocumentCompletedEventArgs e)
             {
                 base.Print();
+                // The page printed on ps's printer; the earlier default comes back now.
+                SetAsDefaultPrinter(d);
             }
 
             private void OpenPrinterPropertiesDialog(PrinterSettings printerSettings)

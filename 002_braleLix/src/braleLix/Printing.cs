@@ -182,7 +182,7 @@ namespace braleLix
 
                 /* Using HTMLBrowserPrint method*/
                 HtmlPrinting.HTMLBrowserPrint htmlprint = new HtmlPrinting.HTMLBrowserPrint();
-                htmlprint.Print(_location, "");
+                pjstatus = htmlprint.Print(_location, _bShowDialog ? "" : _printername);
 
                 PrintEvent pe = new PrintEvent();
                 pe.WriteEntry(ID, pjstatus.PrinterName, pjstatus.status, pjstatus.printEvent, printCategory);
