@@ -14,6 +14,7 @@ namespace pelneTix
         private string _sStartUpType = "";  // Either NULL or "LOGIN"
         private string _sAppID = "";        // optional appID parameter
         private braleLix.Settings _settings = new braleLix.Settings("");
+        private Mutex _mutex;   // single instance guard
 
         private TimeSpan _prefetchTimespan;
 
@@ -31,31 +32,30 @@ namespace pelneTix
             {
                 Thread.CurrentThread.Name = "Thread_AppTrackScheduler";
                 Utilities.LogBanner("SCHEDULER");
-                using (Mutex mutex = new Mutex(false, "Global\\" + appGUID))
+                // Held for as long as the scheduler runs: its prints go on after OnStartup returns.
+                _mutex = new Mutex(false, "Global\\" + appGUID);
+                if (!_mutex.WaitOne(0, false))
                 {
-                    if (!mutex.WaitOne(0, false))
-                    {
-                        DEBUG_MESSAGE("******  Found scheduler running already  *********");
-                        ShutDownScheduler();
-                    }
-                    else
-                    {
+                    DEBUG_MESSAGE("******  Found scheduler running already  *********");
+                    ShutDownScheduler();
+                }
+                else
+                {
 
-                        // extract runtime parameters passed into the app
-                        extractStartUpParams(e);
+                    // extract runtime parameters passed into the app
+                    extractStartUpParams(e);
 
-                        // check for connection to network upon app startup [upon login]
-                        braleLix.HTTP_API _httpapi = new braleLix.HTTP_API();
-                        if (!_httpapi.CheckConnection())
-                        {
-                            DEBUG_MESSAGE("ERROR : Internet connection Not Found : Waiting 1 minute and retrying");
-                            Thread.Sleep(new TimeSpan(0, 1, 0));  // blocking call for 1 minutes waiting for network connection to be established
-                        }
-                        //Also get the fresh catalog
-                        getFreshCatalog(_settings.Rover_GroupID);
-                        _prefetchTimespan = braleLix.Utilities.GetSubscription_PrefetchTime();
-                        processSubscriptions();
+                    // check for connection to network upon app startup [upon login]
+                    braleLix.HTTP_API _httpapi = new braleLix.HTTP_API();
+                    if (!_httpapi.CheckConnection())
+                    {
+                        DEBUG_MESSAGE("ERROR : Internet connection Not Found : Waiting 1 minute and retrying");
+                        Thread.Sleep(new TimeSpan(0, 1, 0));  // blocking call for 1 minutes waiting for network connection to be established
                     }
+                    //Also get the fresh catalog
+                    getFreshCatalog(_settings.Rover_GroupID);
+                    _prefetchTimespan = braleLix.Utilities.GetSubscription_PrefetchTime();
+                    processSubscriptions();
                 }
             }
             DEBUG_MESSAGE("OnStartup() : End of function");

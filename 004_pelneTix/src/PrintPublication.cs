@@ -48,7 +48,9 @@ namespace pelneTix
 
             try
             {
-                Thread.CurrentThread.Name = "Thread_" + app.printApp_ID;
+                // A pool thread keeps the name an earlier job gave it, and a name is set only once.
+                if (Thread.CurrentThread.Name == null)
+                    Thread.CurrentThread.Name = "Thread_" + app.printApp_ID;
                 printStatus = app.printNow(UIstatusCallback);
             }
             catch (AppTrac_Exception ex)

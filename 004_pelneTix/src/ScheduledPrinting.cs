@@ -74,7 +74,12 @@ namespace pelneTix
                     PrintApp App = _catalog.getApp(sub);
                     if (App.ExpiryDate.ToUniversalTime() < DateTime.Now.ToUniversalTime())
                     {
-                        UIstatusCallback(Resource.err_expired, false, null, true);
+                        UIstatusCallback?.Invoke(Resource.err_expired, false, null, true);
+                        // An expired one is processed too, so the last one processed still reports all done.
+                        if (Interlocked.Increment(ref iSubsProcessed) >= iCount_subsToPrint)
+                        {
+                            UIstatusCallback?.Invoke("", true, null, false);
+                        }
                     }
                     else
                     {
@@ -85,8 +90,7 @@ namespace pelneTix
                                     try
                                     {
                                         printedJobstatus = runSub.EndInvoke(isyncResult);
-                                        iSubsProcessed++;
-                                        if (iSubsProcessed >= iCount_subsToPrint)
+                                        if (Interlocked.Increment(ref iSubsProcessed) >= iCount_subsToPrint)
                                         {
                                             UIstatusCallback("", true, null, false);
                                         }
@@ -133,8 +137,7 @@ namespace pelneTix
                                 try
                                 {
                                     jobID = runSub.EndInvoke(isyncResult);
-                                    iSubsProcessed++;
-                                    if (iSubsProcessed >= iCount_subsToPretch)
+                                    if (Interlocked.Increment(ref iSubsProcessed) >= iCount_subsToPretch)
                                     {
                                         UIstatusCallback("", true, null, false);
                                     }
@@ -213,16 +216,20 @@ namespace pelneTix
 
             try
             {
-                Thread.CurrentThread.Name = "Thread_Print_" + sub.printApp_ID;
+                // A pool thread keeps the name an earlier job gave it, and a name is set only once.
+                if (Thread.CurrentThread.Name == null)
+                    Thread.CurrentThread.Name = "Thread_Print_" + sub.printApp_ID;
                 printStatus = app.printScheduled(sub, sPrinterName, UIstatusCallback);
             }
             catch (AppTrac_Exception ex)
             {
                 Utilities.LogException("Run_PrintSubscription", ex);
+                UIstatusCallback?.Invoke(ex.Message, false, null, false);
             }
             catch (Exception ex)
             {
                 Utilities.LogException("Run_PrintSubscription", ex);
+                UIstatusCallback?.Invoke(app.title + " " + Utilities.GetResourceString("ERR_AppPrintFailed"), false, null, false);
             }
 
             return printStatus;
@@ -235,7 +242,8 @@ namespace pelneTix
             string msg = "";
             try
             {
-                Thread.CurrentThread.Name = "Thread_Prefetch_" + sub.printApp_ID;
+                if (Thread.CurrentThread.Name == null)
+                    Thread.CurrentThread.Name = "Thread_Prefetch_" + sub.printApp_ID;
                 app.PreFetchSubscriptionContent(sub, ref jobId, ref msg, UIstatusCallback);
             }
             catch (AppTrac_Exception ex)

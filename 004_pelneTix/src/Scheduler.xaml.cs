@@ -317,6 +317,11 @@ namespace pelneTix
 
 
 			Utilities.LogMessage(sMsg, "", true);
+			if (AllProcessed)
+			{
+				_bAllPrintsProcessed = true;
+				ShutDownScheduler();
+			}
 
 		}
 		//===========================================================================        
@@ -330,6 +335,7 @@ namespace pelneTix
 			if (AllProcessed)
 			{
 				_bAllPrefetchsProcessed = true;
+				ShutDownScheduler();
 			}
 		}
 		//===========================================================================        
