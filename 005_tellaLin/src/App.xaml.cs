@@ -25,6 +25,7 @@ namespace tellaLin
             {
                 //this happens during firsttime else wise we have exception
                 MessageBox.Show("Error starting Northwind Print Updater");
+                ShutDownUpdater();
                 return;
             }
             //If updater NOT running continue

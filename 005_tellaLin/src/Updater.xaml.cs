@@ -86,26 +86,33 @@ namespace tellaLin
                     catch (AppTrac_Exception appex)
                     {
                         Utilities.LogException("Print Call back Exception", appex) ;
+                        UIstatusCallback(appex.Message);
                     }
                     catch (Exception ex)
                     {
                         Utilities.LogException("Print Call back Exception", ex);
+                        UIstatusCallback(ex.Message);
                     }
+                    // The buttons come back once the download has ended, not while it runs.
+                    this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, (System.Action)(() =>
+                    {
+                        btnYes.IsEnabled = btnNo.IsEnabled = btnLater.IsEnabled = true;
+                        this.Cursor = Cursors.Arrow;
+                    }));
                 }, null);                
             }
             catch (AppTrac_Exception appex)
             {
                 Utilities.LogException("Run_PrintSubscription", appex);
+                btnYes.IsEnabled = btnNo.IsEnabled = btnLater.IsEnabled = true;
+                this.Cursor = Cursors.Arrow;
             }
             catch (Exception ex)
             {
                 Utilities.LogException("Run_PrintSubscription", ex);
+                btnYes.IsEnabled = btnNo.IsEnabled = btnLater.IsEnabled = true;
+                this.Cursor = Cursors.Arrow;
             }
-
-           
-
-            btnYes.IsEnabled = btnNo.IsEnabled = btnLater.IsEnabled = true;
-            this.Cursor = Cursors.Arrow;
         }
 
 
@@ -147,6 +154,7 @@ namespace tellaLin
             vp.StartInfo = start;
             //Start updater
             vp.Start();
+            vp.Dispose();
 
             this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, (System.Action)(() =>
             {
