@@ -45,6 +45,9 @@ namespace braleLix.Tests
             PrintJob_Status missing = PrintScheduled(Path.Combine(Home, "gone.png"));
             Assert.Equal(Status.ERROR, missing.status);
             Assert.Contains("Not found", missing.serrmsg);
+            Contents remote = new Contents();
+            remote.Add(new Content(eContentType.PDF, "gone", "http://127.0.0.1:1/gone.pdf", eContentLocationType.REMOTE, "recipes"));
+            Assert.Contains("Download failed", remote.print_WithoutDialog("PDF").serrmsg);
         }
 
         // Under Mono the conversion stops where it asks System.Printing (WPF) for the default printer;

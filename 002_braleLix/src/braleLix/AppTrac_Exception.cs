@@ -38,6 +38,7 @@ namespace braleLix
     protected AppTrac_Exception(
      System.Runtime.Serialization.SerializationInfo info,
      System.Runtime.Serialization.StreamingContext context)
+      : base(info, context)
     {
     }
 

@@ -329,7 +329,7 @@ namespace braleLix
                     Utilities.LogException("getRoverCatalog() :printApps retrieved==null:  group=" + group);
                 }
             }
-            catch (Exception ex) { Utilities.LogException("getRoverCatalog", ex); }
+            catch (Exception ex) { Utilities.LogException("getRoverCatalog", ex); roverresult = ROVER_RESULT.UNKNOWN_ERROR; }
 
             return roverresult;
         }//end DownloadCatalog()

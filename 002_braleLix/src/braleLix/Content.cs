@@ -86,6 +86,7 @@ namespace braleLix
                     else
                     {
                         Utilities.LogException("Content.Print() : Download failed","");
+                        ret.SetErrMsg(null, "Content.Print() : Download failed " + location);
                     }
                 }
                 // print content

@@ -245,10 +245,10 @@ namespace braleLix
                 if (pubElement != null)
                 {
                     //update the old pubElement
-                    IEnumerable<XElement> xPrintApps = xdocument.Descendants("publication").Where(x => x.Element("publication-id").Value == pApp.printApp_ID);
+                    IEnumerable<XElement> xPrintApps = xdocument.Descendants("publication").Where(x => (string)x.Element("publication-id") == pApp.printApp_ID);
                     if (xPrintApps.Count() > 0)
                     {
-                        xdocument.Descendants("publication").Where(x => x.Element("publication-id").Value == pApp.printApp_ID).Single().ReplaceWith(pubElement);
+                        xdocument.Descendants("publication").Where(x => (string)x.Element("publication-id") == pApp.printApp_ID).Single().ReplaceWith(pubElement);
                     }
                     else
                     {

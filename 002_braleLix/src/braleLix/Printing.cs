@@ -343,13 +343,14 @@ namespace braleLix
             catch (System.Exception ex)
             {
                 Utilities.LogException("XXX_ErrCantPrintPDF", ex);
+                pjstatus.SetErrMsg(ex, "PrintImage ");
             }
             return pjstatus;
         }
 
         private void OnPrintImageEnded(Object sender, PrintEventArgs pea)
         {
-
+            _img.Dispose();
         }
 
         private void OnPrintImage(Object sender, PrintPageEventArgs ppea)
@@ -364,7 +365,11 @@ namespace braleLix
             pgWidth = Convert.ToInt32(pd.DefaultPageSettings.HardMarginX);
             pgHeight = Convert.ToInt32(pd.DefaultPageSettings.HardMarginY);
 
-            g.DrawImage(_img, pgWidth, pgHeight);
+            // The image's own size (hundredths of an inch), made smaller where the printable area needs it.
+            float fWidth = _img.Width / _img.HorizontalResolution * 100;
+            float fHeight = _img.Height / _img.VerticalResolution * 100;
+            float fScale = Math.Min(1, Math.Min(ppea.PageSettings.PrintableArea.Width / fWidth, ppea.PageSettings.PrintableArea.Height / fHeight));
+            g.DrawImage(_img, pgWidth, pgHeight, fWidth * fScale, fHeight * fScale);
 
         }
 

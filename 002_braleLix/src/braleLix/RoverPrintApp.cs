@@ -1157,7 +1157,7 @@ namespace braleLix
         private string Rover_Build_JobCreate_POST_Body(bool bScheduled, int iSecsToPrint)
         {
             string sPostBody = "";
-            Subscription sub = null;
+            Subscription sub = bScheduled ? SubscriptionsDAC.getSubscriptionby_PrintAppID(printApp_ID) : null;
             string sSecondsToPrint = iSecsToPrint.ToString().Trim();
 
             try

@@ -127,7 +127,7 @@ namespace braleLix
                 //The prefetch task runs one hour before the print time
                 DateTime prefetchDateTime = Utilities.GetDatetimeFromTimeString(sub.print_time);
 
-                if (prefetchDateTime.Hour > 1)
+                if (prefetchDateTime.Hour >= 1)
                 {
                     prefetchDateTime = prefetchDateTime - TimeSpan.FromHours(1);
                     prefetchTime = prefetchDateTime.Hour.ToString().PadLeft(2, '0') + ":" + prefetchDateTime.Minute.ToString().PadLeft(2, '0') + ":" + prefetchDateTime.Second.ToString().PadLeft(2, '0');
