@@ -62,6 +62,8 @@ namespace braleLix
             {
                 astring += " " + ResourceAppTrac.and + " ";
             }
+            if (this.Count() == 0)
+                return astring;
             astring += (usePluralValue ? this[this.Count() - 1].Longname_Plural : this[this.Count() - 1].Longname);
 
             return astring;

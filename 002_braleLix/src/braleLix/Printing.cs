@@ -208,6 +208,8 @@ namespace braleLix
                 PrintServer ps = new PrintServer();
                 PrintQueue pq = ps.GetPrintQueue(_printername);
                 pq.AddJob(_jobid, sFilename, false);
+                pq.Dispose();
+                ps.Dispose();
                 pjstatus = new PrintJob_Status(Status.SUCCESS, _printername, PrintAppEvent.PRINT, iError, "");
 
             }
@@ -754,7 +756,7 @@ namespace braleLix
                 }
                 catch 
                 {
-                    return null; 
+                    continue; 
                 } 
             } 
                 return null;

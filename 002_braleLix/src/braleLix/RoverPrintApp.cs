@@ -766,7 +766,7 @@ namespace braleLix
 
                 System.IO.Stream outStreamResponse = null;
                 RoverResult = Http_API.HTTP_Get(GetURLString, out outStreamResponse);
-                streamLength = outStreamResponse.Length;
+                streamLength = outStreamResponse == null ? 0 : outStreamResponse.Length;
 
                 if (RoverResult == ROVER_RESULT.OK)
                 {

@@ -421,6 +421,9 @@ namespace TormeTix.RalnoLin.Devices
                             WriteDetailLogs("Succesfully retrieved PrinterInfo");
                         }
                     }
+                }
+                if (m_pNativeDeviceManagerObj != IntPtr.Zero)
+                {
                     SafeNativeMethods.DisposeDeviceManagerFactoryClass(m_pNativeDeviceManagerObj);
                     m_pNativeDeviceManagerObj = IntPtr.Zero;
                 }
@@ -550,6 +553,7 @@ namespace TormeTix.RalnoLin.Devices
             catch (Exception ex)
             {
                 ExceptionPolicy.HandleException(ex, "IBApp Exception Policy");
+                throw new DeviceControllerException("DeviceController Exception thrown", ex);
             }
             return strMacAddress;
         }
