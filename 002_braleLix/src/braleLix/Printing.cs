@@ -367,10 +367,10 @@ namespace braleLix
             pgWidth = Convert.ToInt32(pd.DefaultPageSettings.HardMarginX);
             pgHeight = Convert.ToInt32(pd.DefaultPageSettings.HardMarginY);
 
-            // The image's own size (hundredths of an inch), made smaller where the printable area needs it.
+            // The image's own size (hundredths of an inch), made smaller where the page within its hard margins needs it.
             float fWidth = _img.Width / _img.HorizontalResolution * 100;
             float fHeight = _img.Height / _img.VerticalResolution * 100;
-            float fScale = Math.Min(1, Math.Min(ppea.PageSettings.PrintableArea.Width / fWidth, ppea.PageSettings.PrintableArea.Height / fHeight));
+            float fScale = Math.Min(1, Math.Min((ppea.PageBounds.Width - 2 * pgWidth) / fWidth, (ppea.PageBounds.Height - 2 * pgHeight) / fHeight));
             g.DrawImage(_img, pgWidth, pgHeight, fWidth * fScale, fHeight * fScale);
 
         }
