@@ -954,7 +954,6 @@ namespace braleLix
                                               int maxretrys = 2)
         {
             System.IO.Stream outStreamResponse = null;
-            HttpResponseMessage myHttpMsg = null;            
             string downloadtempPdfFile = Utilities.getTempPDFPath(printApp_ID, true, true);
             TimeSpan ts = new TimeSpan();
             string api = "/job/get";
