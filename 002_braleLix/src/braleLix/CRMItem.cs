@@ -76,8 +76,8 @@ namespace braleLix
                 PC_NAME_found = Dns.GetHostName();
                 IPAddress[] localIPs = Dns.GetHostAddresses(Dns.GetHostName());
                  
-                IPHostEntry gibhe = Dns.GetHostEntry(localIPs[0]);
-                PC_NAME_found = gibhe.HostName;
+                IPHostEntry hostEntry = Dns.GetHostEntry(localIPs[0]);
+                PC_NAME_found = hostEntry.HostName;
             }
             catch (Exception ex)
             {

@@ -75,13 +75,13 @@ namespace braleLix
                 else if (location_type == eContentLocationType.REMOTE)
                 {
                     // download from web to local
-                    String OriginalTitle = location;
-                    String LocalTitle = Utilities.getTempPDFPath(pub_id, false, false);
-                    bool bDonwload = Utilities.DownloadWebFile_ToLocalFile(OriginalTitle, LocalTitle, false, string.Empty, string.Empty, null);
-                    if (bDonwload == true)
+                    String remoteLocation = location;
+                    String localFile = Utilities.getTempPDFPath(pub_id, false, false);
+                    bool bDownloaded = Utilities.DownloadWebFile_ToLocalFile(remoteLocation, localFile, false, string.Empty, string.Empty, null);
+                    if (bDownloaded == true)
                     {
                         Printing p1 = new Printing();
-                        ret = p1.PrintFile(bShowdialog, LocalTitle, pub_id, title, PrintCategory.PRINTAPP, sPrinterName);
+                        ret = p1.PrintFile(bShowdialog, localFile, pub_id, title, PrintCategory.PRINTAPP, sPrinterName);
                     }
                     else
                     {

@@ -105,11 +105,11 @@ namespace braleLix
 
         public bool ContainsDay(Day findday)
         {
-            int i = Utilities.convertRoverDayToNumber(findday.name);
+            int findDayNumber = Utilities.convertRoverDayToNumber(findday.name);
 	        foreach ( Day d in this)
 	        {
-		        int cnt = Utilities.convertRoverDayToNumber(d.name);
-		        if (cnt == i) 
+		        int dayNumber = Utilities.convertRoverDayToNumber(d.name);
+		        if (dayNumber == findDayNumber) 
                     return true;
 	        }
 

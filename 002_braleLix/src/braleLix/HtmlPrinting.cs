@@ -156,13 +156,13 @@ namespace braleLix
 
         public class MyWebBrowser : WebBrowser
         {
-            private String d = "";
+            private String previousDefaultPrinter = "";
 
             public void Print(PrinterSettings ps, String htmlfile)
             {
 
                 PrinterSettings cleanUpPs = new PrinterSettings();
-                d = cleanUpPs.PrinterName;
+                previousDefaultPrinter = cleanUpPs.PrinterName;
                 SetAsDefaultPrinter(ps.PrinterName);
                 OpenPrinterPropertiesDialog(ps);
                 this.Url = new System.Uri(htmlfile);
@@ -173,7 +173,7 @@ namespace braleLix
             {
                 base.Print();
                 // The page printed on ps's printer; the earlier default comes back now.
-                SetAsDefaultPrinter(d);
+                SetAsDefaultPrinter(previousDefaultPrinter);
             }
 
             private void OpenPrinterPropertiesDialog(PrinterSettings printerSettings)

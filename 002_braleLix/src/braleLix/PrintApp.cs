@@ -58,23 +58,23 @@ namespace braleLix
             }
             public int Compare(PrintApp x, PrintApp y)
             {
-                DateTime strA = x.appCreationDate;
-                DateTime strB = y.appCreationDate;
+                DateTime dateA = x.appCreationDate;
+                DateTime dateB = y.appCreationDate;
 
                 if (sortAsc)
                 {
-                    strA = x.appCreationDate;
-                    strB = y.appCreationDate;
+                    dateA = x.appCreationDate;
+                    dateB = y.appCreationDate;
                 }
                 else
                 {
-                    strA = y.appCreationDate;
-                    strB = x.appCreationDate;
+                    dateA = y.appCreationDate;
+                    dateB = x.appCreationDate;
                 }
 
-                if (strA < strB)
+                if (dateA < dateB)
                     return -1;
-                else if (strA > strB)
+                else if (dateA > dateB)
                     return 1;
                 else
                     return 0;
@@ -93,30 +93,30 @@ namespace braleLix
 
             public int Compare(PrintApp x, PrintApp y)
             {
-                int strA;
+                int ratingA;
 
-                if (!Utilities.IsNumeric(x.rating_featured, out strA))
-                    strA = 0;
+                if (!Utilities.IsNumeric(x.rating_featured, out ratingA))
+                    ratingA = 0;
 
-                int strB;
+                int ratingB;
 
-                if (!Utilities.IsNumeric(y.rating_featured, out strB))
-                    strB = 0;
+                if (!Utilities.IsNumeric(y.rating_featured, out ratingB))
+                    ratingB = 0;
 
                 if (sortAsc)
                 {
-                    strA = Utilities.IsNumeric(x.rating_featured, out strA) ? strA : 0;
-                    strB = Utilities.IsNumeric(y.rating_featured, out strB) ? strB : 0;
+                    ratingA = Utilities.IsNumeric(x.rating_featured, out ratingA) ? ratingA : 0;
+                    ratingB = Utilities.IsNumeric(y.rating_featured, out ratingB) ? ratingB : 0;
                 }
                 else
                 {
-                    strA = Utilities.IsNumeric(y.rating_featured, out strA) ? strA : 0;
-                    strB = Utilities.IsNumeric(x.rating_featured, out strB) ? strB : 0;
+                    ratingA = Utilities.IsNumeric(y.rating_featured, out ratingA) ? ratingA : 0;
+                    ratingB = Utilities.IsNumeric(x.rating_featured, out ratingB) ? ratingB : 0;
                 }
 
-                if (strA < strB)
+                if (ratingA < ratingB)
                     return 1;
-                else if (strA > strB)
+                else if (ratingA > ratingB)
                     return -1;
                 else
                     return 0;
@@ -135,30 +135,30 @@ namespace braleLix
 
             public int Compare(PrintApp x, PrintApp y)
             {
-                int strA;
+                int ratingA;
 
-                if (!Utilities.IsNumeric(x.rating_popular, out strA))
-                    strA = 0;
+                if (!Utilities.IsNumeric(x.rating_popular, out ratingA))
+                    ratingA = 0;
 
-                int strB;
+                int ratingB;
 
-                if (!Utilities.IsNumeric(y.rating_popular, out strB))
-                    strB = 0;
+                if (!Utilities.IsNumeric(y.rating_popular, out ratingB))
+                    ratingB = 0;
 
                 if (sortAsc)
                 {
-                    strA = Utilities.IsNumeric(x.rating_popular, out strA) ? strA : 0;
-                    strB = Utilities.IsNumeric(y.rating_popular, out strB) ? strB : 0;
+                    ratingA = Utilities.IsNumeric(x.rating_popular, out ratingA) ? ratingA : 0;
+                    ratingB = Utilities.IsNumeric(y.rating_popular, out ratingB) ? ratingB : 0;
                 }
                 else
                 {
-                    strA = Utilities.IsNumeric(y.rating_popular, out strA) ? strA : 0;
-                    strB = Utilities.IsNumeric(x.rating_popular, out strB) ? strB : 0;
+                    ratingA = Utilities.IsNumeric(y.rating_popular, out ratingA) ? ratingA : 0;
+                    ratingB = Utilities.IsNumeric(x.rating_popular, out ratingB) ? ratingB : 0;
                 }
 
-                if (strA < strB)
+                if (ratingA < ratingB)
                     return 1;
-                else if (strA > strB)
+                else if (ratingA > ratingB)
                     return -1;
                 else
                     return 0;

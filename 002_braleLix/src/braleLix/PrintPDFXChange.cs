@@ -501,8 +501,8 @@ namespace braleLix
         void MakeProp(ref int w, ref int h, int ppage_w, int ppage_h, double dpage_w, double dpage_h)
         {
             double ratio = (double)ppage_w / (double)dpage_w;
-            double wratio = (double)ppage_h / (double)dpage_h;
-            if (ratio > wratio)
+            double heightRatio = (double)ppage_h / (double)dpage_h;
+            if (ratio > heightRatio)
             {
                 ratio = (double)ppage_h / (double)dpage_h;
             }

@@ -361,17 +361,17 @@ namespace braleLix
             System.Drawing.Graphics g = ppea.Graphics;
             System.Drawing.Printing.PrintDocument pd = (System.Drawing.Printing.PrintDocument)sender;
 
-            int pgWidth;
-            int pgHeight;
+            int marginX;
+            int marginY;
 
-            pgWidth = Convert.ToInt32(pd.DefaultPageSettings.HardMarginX);
-            pgHeight = Convert.ToInt32(pd.DefaultPageSettings.HardMarginY);
+            marginX = Convert.ToInt32(pd.DefaultPageSettings.HardMarginX);
+            marginY = Convert.ToInt32(pd.DefaultPageSettings.HardMarginY);
 
             // The image's own size (hundredths of an inch), made smaller where the page within its hard margins needs it.
             float fWidth = _img.Width / _img.HorizontalResolution * 100;
             float fHeight = _img.Height / _img.VerticalResolution * 100;
-            float fScale = Math.Min(1, Math.Min((ppea.PageBounds.Width - 2 * pgWidth) / fWidth, (ppea.PageBounds.Height - 2 * pgHeight) / fHeight));
-            g.DrawImage(_img, pgWidth, pgHeight, fWidth * fScale, fHeight * fScale);
+            float fScale = Math.Min(1, Math.Min((ppea.PageBounds.Width - 2 * marginX) / fWidth, (ppea.PageBounds.Height - 2 * marginY) / fHeight));
+            g.DrawImage(_img, marginX, marginY, fWidth * fScale, fHeight * fScale);
 
         }
 

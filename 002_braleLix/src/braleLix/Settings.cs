@@ -286,9 +286,9 @@ namespace braleLix
             try
             {
 
-                PrinterModelInfo pIinfo = GetPrinterInfo(printername);
-                if (pIinfo != null)
-                    ret = pIinfo.serial_number;
+                PrinterModelInfo pInfo = GetPrinterInfo(printername);
+                if (pInfo != null)
+                    ret = pInfo.serial_number;
             }
             catch (Exception e)
             {
@@ -302,11 +302,11 @@ namespace braleLix
             try
             {
 
-                foreach (PrinterModelInfo pIinfo in this)
+                foreach (PrinterModelInfo pInfo in this)
                 {
-                    if (pIinfo.name.Trim().ToUpper() == printername.Trim().ToUpper())
+                    if (pInfo.name.Trim().ToUpper() == printername.Trim().ToUpper())
                     {
-                        ret = pIinfo;
+                        ret = pInfo;
                         break;
                     }
                 }

@@ -9,8 +9,8 @@ namespace braleLix
 
         #region Member variables
         private string _startupTaskName = "";
-        private string _widowsScheduleTaskName = "";
-        private string _widowsScheduleTaskName_preFetch = "";
+        private string _windowsScheduleTaskName = "";
+        private string _windowsScheduleTaskName_preFetch = "";
         private string _startup_scheduled_parms = "SCHEDULED";
         private string _startup_atLogon_parms = "LOGIN";
         private string _UpdaterTaskName = "";
@@ -56,13 +56,13 @@ namespace braleLix
             {
                 if (appname == "")
                 {
-                    _widowsScheduleTaskName = "HP_" + Utilities.getApplicationName() + "_" + printApp_ID;
+                    _windowsScheduleTaskName = "HP_" + Utilities.getApplicationName() + "_" + printApp_ID;
                 }
                 else
                 {
-                    _widowsScheduleTaskName = "HP_" + appname + "_" + printApp_ID;
+                    _windowsScheduleTaskName = "HP_" + appname + "_" + printApp_ID;
                 }
-                _widowsScheduleTaskName_preFetch = _widowsScheduleTaskName + "_PreFetch";
+                _windowsScheduleTaskName_preFetch = _windowsScheduleTaskName + "_PreFetch";
             }
             catch (Exception ex)
             {
@@ -108,7 +108,7 @@ namespace braleLix
         #region WindowsScheduler Create Functions
         public bool CreateWindowsSchedule(Subscription sub)
         {
-            HPTaskScheduler taskmsOutlook = new HPTaskScheduler();
+            HPTaskScheduler taskScheduler = new HPTaskScheduler();
             bool bResult = false;
             string log = "";
 
@@ -122,7 +122,7 @@ namespace braleLix
                 string _days = sub.days.ToString();
                 string startTime = sub.print_time.ToString();  //"16:15:00";
                 string prefetchTime = sub.print_time.ToString();  //"16:15:00";
-                log = log + "WidowsScheduleTaskName=" + _widowsScheduleTaskName + "; days=" + _days + "; time=" + startTime +  Environment.NewLine;
+                log = log + "WidowsScheduleTaskName=" + _windowsScheduleTaskName + "; days=" + _days + "; time=" + startTime +  Environment.NewLine;
 
                 //The prefetch task runs one hour before the print time
                 DateTime prefetchDateTime = Utilities.GetDatetimeFromTimeString(sub.print_time);
@@ -142,7 +142,7 @@ namespace braleLix
                     return bResult;
                 }
                 log = log + "apptrac_Scheduler=" + printApp_path ;
-                if (taskmsOutlook.CreateTask(_widowsScheduleTaskName, _days, startTime, printApp_path, strParams) == false)
+                if (taskScheduler.CreateTask(_windowsScheduleTaskName, _days, startTime, printApp_path, strParams) == false)
                 {
                     Utilities.LogException("CreateWindowsSchedule : Create print Task Failed" + log);
                     return bResult;
@@ -153,8 +153,8 @@ namespace braleLix
 
                 if (prefetchTime != startTime)
                 {
-                    log = log + Environment.NewLine+ "{ PREFETCH Task = apptrac_Scheduler=" + _widowsScheduleTaskName_preFetch + "; Time=" + prefetchTime +";}";
-                    if (taskmsOutlook.CreateTask(_widowsScheduleTaskName_preFetch, _days, prefetchTime, printApp_path, strParams) == false)
+                    log = log + Environment.NewLine+ "{ PREFETCH Task = apptrac_Scheduler=" + _windowsScheduleTaskName_preFetch + "; Time=" + prefetchTime +";}";
+                    if (taskScheduler.CreateTask(_windowsScheduleTaskName_preFetch, _days, prefetchTime, printApp_path, strParams) == false)
                     {
                         Utilities.LogException("CreateWindowsSchedule : Create prefetch Task Failed" + log);
                         return bResult;
@@ -177,7 +177,7 @@ namespace braleLix
 
         public bool CreateWindowsScheduleForUpdater(string strUpdateFrequency)
         {
-            HPTaskScheduler taskmsOutlook = new HPTaskScheduler();
+            HPTaskScheduler taskScheduler = new HPTaskScheduler();
             bool bResult = false;
             string log = "";
             short daysinterval = 30;
@@ -237,12 +237,12 @@ namespace braleLix
                     log = log + "Login WidowsScheduleTaskName=" + _UpdaterTaskName + "; daysinterval=" + daysinterval.ToString() + Environment.NewLine;
                     bool bForceV1 = false;
                     string strLog = "";
-                    bResult = taskmsOutlook.CreateTask_login(_UpdaterTaskName, strExePath, strParams, out strLog, bForceV1);
+                    bResult = taskScheduler.CreateTask_login(_UpdaterTaskName, strExePath, strParams, out strLog, bForceV1);
                     if (bResult == false)
                     {
                         Utilities.LogMessage("CreateTask_onLogin bForceV1 = " + bForceV1.ToString() + " Failed ==>" + Environment.NewLine + strLog);
                         bForceV1 = true;
-                        bResult = taskmsOutlook.CreateTask_login(_UpdaterTaskName, strExePath, strParams, out strLog, bForceV1);
+                        bResult = taskScheduler.CreateTask_login(_UpdaterTaskName, strExePath, strParams, out strLog, bForceV1);
                         if (bResult == false)
                         {
                             Utilities.LogMessage("CreateTask_onLogin bForceV1 = " + bForceV1.ToString() + " Failed ==>" + Environment.NewLine + strLog);
@@ -255,7 +255,7 @@ namespace braleLix
                 {
                     string time = "12:00:00";
                     log = log + "Periodic WidowsScheduleTaskName=" + _UpdaterTaskName + "; daysinterval=" + daysinterval.ToString()  + "; time=" + time + Environment.NewLine;
-                    if (taskmsOutlook.CreateTask(_UpdaterTaskName, daysinterval, time, strExePath, strParams) == false)
+                    if (taskScheduler.CreateTask(_UpdaterTaskName, daysinterval, time, strExePath, strParams) == false)
                     {
                         Utilities.LogException("CreateWindowsSchedule : Create Updater Task Failed" + log);
                         return bResult;
@@ -281,7 +281,7 @@ namespace braleLix
         public bool CreateWindowsScheduleForLogon()
         {
             bool bResult = false;
-            HPTaskScheduler taskmsOutlook = new HPTaskScheduler();
+            HPTaskScheduler taskScheduler = new HPTaskScheduler();
             string log = "";
             try
             {
@@ -298,12 +298,12 @@ namespace braleLix
                 log = log + "Widows Logon TaskName=" + _startupTaskName + "; Path=" + strPath + "; Params=" + _startup_atLogon_parms + Environment.NewLine;
                 bool bForceV1 = false;
                 string strLog = "";
-                bResult = taskmsOutlook.CreateTask_login(_startupTaskName, strPath, _startup_atLogon_parms, out strLog, bForceV1);
+                bResult = taskScheduler.CreateTask_login(_startupTaskName, strPath, _startup_atLogon_parms, out strLog, bForceV1);
                 if (bResult == false)
                 {
                     Utilities.LogMessage("CreateTask_onLogin bForceV1 = " + bForceV1.ToString() + " Failed ==>" + Environment.NewLine + strLog);
                     bForceV1 = true;
-                    bResult = taskmsOutlook.CreateTask_login(_startupTaskName, strPath, _startup_atLogon_parms, out strLog, bForceV1);
+                    bResult = taskScheduler.CreateTask_login(_startupTaskName, strPath, _startup_atLogon_parms, out strLog, bForceV1);
                     if (bResult == false)
                     {
                         Utilities.LogMessage("CreateTask_onLogin bForceV1 = " + bForceV1.ToString() + " Failed ==>" + Environment.NewLine + strLog);
@@ -337,18 +337,18 @@ namespace braleLix
                 Init_windowsStartupTaskName(appname);
                 Init_UpdaterTaskName (""); //Updater is not app specific
 
-                HPTaskScheduler taskmsOutlook = new HPTaskScheduler();
+                HPTaskScheduler taskScheduler = new HPTaskScheduler();
 
                 Utilities.LogMessage("Delete tasks =>" + Environment.NewLine
-                    + "Task               = " + _widowsScheduleTaskName + Environment.NewLine
-                    + "PrefetchTask       = " + _widowsScheduleTaskName_preFetch + Environment.NewLine
+                    + "Task               = " + _windowsScheduleTaskName + Environment.NewLine
+                    + "PrefetchTask       = " + _windowsScheduleTaskName_preFetch + Environment.NewLine
                     + "Login_Task         = " + _startupTaskName + Environment.NewLine
                     + "_UpdaterTaskName   = " + _UpdaterTaskName + Environment.NewLine,"",true);
 
-                taskmsOutlook.DeleteTask(_widowsScheduleTaskName);
-                taskmsOutlook.DeleteTask(_widowsScheduleTaskName_preFetch);
-                taskmsOutlook.DeleteTask(_startupTaskName);
-                taskmsOutlook.DeleteTask(_UpdaterTaskName);
+                taskScheduler.DeleteTask(_windowsScheduleTaskName);
+                taskScheduler.DeleteTask(_windowsScheduleTaskName_preFetch);
+                taskScheduler.DeleteTask(_startupTaskName);
+                taskScheduler.DeleteTask(_UpdaterTaskName);
             }
             catch (Exception ex)
             {

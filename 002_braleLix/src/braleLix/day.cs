@@ -48,20 +48,20 @@ namespace braleLix
         public string name {
             get { return this._dayname.ToString(); }
             set {
-                string wId = value.ToLower();
-                if (wId.Contains(eDayNames.mon.ToString().ToLower()))
+                string dayName = value.ToLower();
+                if (dayName.Contains(eDayNames.mon.ToString().ToLower()))
                     this._dayname = eDayNames.mon;
-                if (wId.Contains(eDayNames.tue.ToString().ToLower()))
+                if (dayName.Contains(eDayNames.tue.ToString().ToLower()))
                     this._dayname = eDayNames.tue;
-                if (wId.Contains(eDayNames.wed.ToString().ToLower()))
+                if (dayName.Contains(eDayNames.wed.ToString().ToLower()))
                     this._dayname = eDayNames.wed;
-                if (wId.Contains(eDayNames.thu.ToString().ToLower()))
+                if (dayName.Contains(eDayNames.thu.ToString().ToLower()))
                     this._dayname = eDayNames.thu;
-                if (wId.Contains(eDayNames.fri.ToString().ToLower()))
+                if (dayName.Contains(eDayNames.fri.ToString().ToLower()))
                     this._dayname = eDayNames.fri;
-                if (wId.Contains(eDayNames.sat.ToString().ToLower()))
+                if (dayName.Contains(eDayNames.sat.ToString().ToLower()))
                     this._dayname = eDayNames.sat;
-                if (wId.Contains(eDayNames.sun.ToString().ToLower()))
+                if (dayName.Contains(eDayNames.sun.ToString().ToLower()))
                     this._dayname = eDayNames.sun;
             } 
         }
@@ -69,27 +69,27 @@ namespace braleLix
         public string Longname
         {
             get { 
-                string ett = this._dayname.ToString();
-                string toReturn = ett;
-                if (ett.Contains(eDayNames.mon.ToString().ToLower())){
+                string dayName = this._dayname.ToString();
+                string toReturn = dayName;
+                if (dayName.Contains(eDayNames.mon.ToString().ToLower())){
                     toReturn = ResourceAppTrac.day_mon;
                 }
-                if (ett.Contains(eDayNames.tue.ToString().ToLower())){
+                if (dayName.Contains(eDayNames.tue.ToString().ToLower())){
                     toReturn = ResourceAppTrac.day_tue;
                 }
-                if (ett.Contains(eDayNames.wed.ToString().ToLower())){
+                if (dayName.Contains(eDayNames.wed.ToString().ToLower())){
                     toReturn = ResourceAppTrac.day_wed;
                 }
-                if (ett.Contains(eDayNames.thu.ToString().ToLower())){
+                if (dayName.Contains(eDayNames.thu.ToString().ToLower())){
                     toReturn = ResourceAppTrac.day_thu;
                 }
-                if (ett.Contains(eDayNames.fri.ToString().ToLower())){
+                if (dayName.Contains(eDayNames.fri.ToString().ToLower())){
                     toReturn = ResourceAppTrac.day_fri;
                 }
-                if (ett.Contains(eDayNames.sat.ToString().ToLower())){
+                if (dayName.Contains(eDayNames.sat.ToString().ToLower())){
                     toReturn = ResourceAppTrac.day_sat;
                 }
-                if (ett.Contains(eDayNames.sun.ToString().ToLower())){
+                if (dayName.Contains(eDayNames.sun.ToString().ToLower())){
                     toReturn = ResourceAppTrac.day_sun;
                 }
                 return toReturn;
@@ -100,33 +100,33 @@ namespace braleLix
         public string Longname_Plural
         {
             get {
-                string ett = this._dayname.ToString();
-                string toReturn = ett;
-                if (ett.Contains(eDayNames.mon.ToString().ToLower()))
+                string dayName = this._dayname.ToString();
+                string toReturn = dayName;
+                if (dayName.Contains(eDayNames.mon.ToString().ToLower()))
                 {
                     toReturn = ResourceAppTrac.day_mons;
                 }
-                if (ett.Contains(eDayNames.tue.ToString().ToLower()))
+                if (dayName.Contains(eDayNames.tue.ToString().ToLower()))
                 {
                     toReturn = ResourceAppTrac.day_tues;
                 }
-                if (ett.Contains(eDayNames.wed.ToString().ToLower()))
+                if (dayName.Contains(eDayNames.wed.ToString().ToLower()))
                 {
                     toReturn = ResourceAppTrac.day_weds;
                 }
-                if (ett.Contains(eDayNames.thu.ToString().ToLower()))
+                if (dayName.Contains(eDayNames.thu.ToString().ToLower()))
                 {
                     toReturn = ResourceAppTrac.day_thus;
                 }
-                if (ett.Contains(eDayNames.fri.ToString().ToLower()))
+                if (dayName.Contains(eDayNames.fri.ToString().ToLower()))
                 {
                     toReturn = ResourceAppTrac.day_fris;
                 }
-                if (ett.Contains(eDayNames.sat.ToString().ToLower()))
+                if (dayName.Contains(eDayNames.sat.ToString().ToLower()))
                 {
                     toReturn = ResourceAppTrac.day_sats;
                 }
-                if (ett.Contains(eDayNames.sun.ToString().ToLower()))
+                if (dayName.Contains(eDayNames.sun.ToString().ToLower()))
                 {
                     toReturn = ResourceAppTrac.day_suns;
                 }

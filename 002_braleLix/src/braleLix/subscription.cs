@@ -141,7 +141,7 @@ namespace braleLix
 
         //private
         [XmlIgnore]
-        private string widowsSecheduleTaskName { get; set; }
+        private string windowsScheduleTaskName { get; set; }
         
         //dynamic properties
         [XmlIgnore]
@@ -191,7 +191,7 @@ namespace braleLix
             this.date_lastRun = DateTime.MinValue;
             this.date_lastPrinted = DateTime.MinValue; 
             
-            this.widowsSecheduleTaskName = "";
+            this.windowsScheduleTaskName = "";
             this.days = new Days();
             this.sections = new Sections();
         }
@@ -492,7 +492,7 @@ namespace braleLix
         /// </summary>
         public bool AreWeOnVacation()
         {
-            bool bareWe = false;
+            bool bOnVacation = false;
             try
             {
                 DateTime sDate = this.date_suspend;
@@ -502,7 +502,7 @@ namespace braleLix
                 if (sDate.Year != 1)
                 {
                     if (dtNow > sDate && dtNow < this.date_resume)
-                    { bareWe = true; }
+                    { bOnVacation = true; }
                 }
 
             }
@@ -510,7 +510,7 @@ namespace braleLix
             {
                 Utilities.LogException("XXXX", e, "");
             }
-            return bareWe;
+            return bOnVacation;
         }
 
         #region print Times
@@ -579,7 +579,7 @@ namespace braleLix
             {
                 sResult += "Not Due today so When?" + Environment.NewLine;
                 //find the next day closest than today
-                int nDayDifference = -1;
+                int nextDayNumber = -1;
                 // Needs at least one selected day for the days[0] fallback below to exist.
                 int[] days = this.days.toSortedIntArray();
                 int dtLastNumber = Utilities.convertRoverDayToNumber(dtLastPrintedDay.name);
@@ -590,21 +590,21 @@ namespace braleLix
                 {
                     if (nextDay > dtLastNumber)
                     {
-                        nDayDifference = nextDay;
+                        nextDayNumber = nextDay;
                         break;
                     }
                 }
 
-                if (nDayDifference < 0)
-                { nDayDifference = days[0]; }
+                if (nextDayNumber < 0)
+                { nextDayNumber = days[0]; }
 
                 // Example: the reference day is number 5 and days are {1, 3}. The search wraps to
                 // 1, so 1 - 5 = -4, which becomes 7 - 5 + 1 = 3 days ahead. With a single selected
                 // day equal to the reference day, the difference is 0, which becomes 7, a full
                 // week.
-                int daydiff = nDayDifference - dtLastNumber;
+                int daydiff = nextDayNumber - dtLastNumber;
                 if (daydiff <= 0)
-                { daydiff = (7 - dtLastNumber) + nDayDifference; }
+                { daydiff = (7 - dtLastNumber) + nextDayNumber; }
 
 
                 // The date is reset to the print time before the day offset is added, so the

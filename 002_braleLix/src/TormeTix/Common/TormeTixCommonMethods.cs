@@ -73,8 +73,8 @@ namespace TormeTix.Common
 
 						if (remainder != 0)
 						{
-							int num = (4 - remainder) + stringLength;
-							strZeroPaddString = strHexValue.PadLeft(num, '0');
+							int paddedLength = (4 - remainder) + stringLength;
+							strZeroPaddString = strHexValue.PadLeft(paddedLength, '0');
 						}
 						else
 						{

@@ -387,7 +387,7 @@ namespace TormeTix.RalnoLin.Devices
         public PrinterInfo GetPrinterInfo()
         {
             PrinterInfo _PrinterInfo = new PrinterInfo();
-            LoyaltyError rr2 = LoyaltyError.ErrorFail;
+            LoyaltyError eStatus = LoyaltyError.ErrorFail;
             IntPtr unmgPtr = IntPtr.Zero;
             try
             {
@@ -402,8 +402,8 @@ namespace TormeTix.RalnoLin.Devices
                     if (unmgPtr != IntPtr.Zero)
                     {
                         //get actual struct
-                        rr2 = SafeNativeMethods.CallGetPrinterInfo(m_pNativeDeviceManagerObj, unmgPtr, ref nLenPrinInfo);
-                        if (rr2 == 0 && nLenPrinInfo > 0)
+                        eStatus = SafeNativeMethods.CallGetPrinterInfo(m_pNativeDeviceManagerObj, unmgPtr, ref nLenPrinInfo);
+                        if (eStatus == 0 && nLenPrinInfo > 0)
                         {
                             _PrinterInfo = (PrinterInfo)Marshal.PtrToStructure(unmgPtr, typeof(PrinterInfo));
                             Marshal.FreeHGlobal(unmgPtr);
