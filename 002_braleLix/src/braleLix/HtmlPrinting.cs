@@ -63,10 +63,10 @@ namespace braleLix
                     IntPtr hWnd = Utilities.GetDesktopWindow();
                     IntPtr hDevMode = printerSettings.GetHdevmode(printerSettings.DefaultPageSettings);
                     IntPtr pDevMode = Utilities.GlobalLock(hDevMode);
-                    int iRetLength = Utilities.DocumentProperties(hWnd, IntPtr.Zero, printerSettings.PrinterName, pDevMode, pDevMode, (int)0);
+                    int iRetLength = Utilities.DocumentProperties(hWnd, IntPtr.Zero, printerSettings.PrinterName, pDevMode, pDevMode, 0);
                     IntPtr pTemp = Marshal.AllocHGlobal(iRetLength);
 
-                    Utilities.DocumentProperties(hWnd, IntPtr.Zero, printerSettings.PrinterName, pTemp, pDevMode, (int)14);
+                    Utilities.DocumentProperties(hWnd, IntPtr.Zero, printerSettings.PrinterName, pTemp, pDevMode, 14);
                     Utilities.GlobalUnlock(hDevMode);
 
 
@@ -186,9 +186,9 @@ namespace braleLix
                     //Assign specify memory block to pointer
                     IntPtr pDevMode = Utilities.GlobalLock(hDevMode);
                     //Get buffer size need for allocate memory
-                    int iRetLength = Utilities.DocumentProperties(hWnd, IntPtr.Zero, printerSettings.PrinterName, pDevMode, pDevMode, (int)0);
+                    int iRetLength = Utilities.DocumentProperties(hWnd, IntPtr.Zero, printerSettings.PrinterName, pDevMode, pDevMode, 0);
                     IntPtr pTemp = Marshal.AllocHGlobal(iRetLength);
-                    Utilities.DocumentProperties(hWnd, IntPtr.Zero, printerSettings.PrinterName, pTemp, pDevMode, (int)14);
+                    Utilities.DocumentProperties(hWnd, IntPtr.Zero, printerSettings.PrinterName, pTemp, pDevMode, 14);
                     Utilities.GlobalUnlock(hDevMode);
                     //Copy new properties
                     printerSettings.SetHdevmode(pTemp);

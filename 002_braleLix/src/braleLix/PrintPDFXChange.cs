@@ -212,8 +212,8 @@ namespace braleLix
 
             // Both sides get the same factor, so the ratio below equals the ratio of the raw
             // dimensions.
-            width = (double)((width / 72) * 100);
-            height = (double)((height / 72) * 100);
+            width = (width / 72) * 100;
+            height = (height / 72) * 100;
 
             double ratio = width / height;
             // Example: 792 by 612 gives 1.29 and switches to landscape, while 612 by 792 gives
@@ -264,7 +264,7 @@ namespace braleLix
                     objPD.Document.PrinterSettings.FromPage = 1;
                     objPD.Document.PrinterSettings.MinimumPage = 1;
                     objPD.Document.PrinterSettings.ToPage = 1;
-                    objPD.Document.PrinterSettings.Copies = (short)1;
+                    objPD.Document.PrinterSettings.Copies = 1;
                     WindowWrapper mainWindow;
 
                     mainWindow = Utilities.GetParentWindowforADialog();
@@ -290,14 +290,14 @@ namespace braleLix
                         // rendered are counted when the status is built; for example 3 pages and
                         // 2 copies are reported as 6.
                         m_DocToPrint.Print();
-                        PJStatus = new PrintJob_Status(Status.SUCCESS, objPD.PrinterSettings.PrinterName.ToString(),
+                        PJStatus = new PrintJob_Status(Status.SUCCESS, objPD.PrinterSettings.PrinterName,
                             PrintAppEvent.PRINT, (m_PrintedPageCount - nFirstPage) * nCopies, "");
                     }
                     else
                     {
                         // Nothing was printed, so m_PrintedPageCount is still 0 from the reset at
                         // the top of this method.
-                        PJStatus = new PrintJob_Status(Status.CANCELLED, objPD.PrinterSettings.PrinterName.ToString(),
+                        PJStatus = new PrintJob_Status(Status.CANCELLED, objPD.PrinterSettings.PrinterName,
                             PrintAppEvent.CANCELPRINT, m_PrintedPageCount, "");
                     }
 
@@ -500,11 +500,11 @@ namespace braleLix
         /// </summary>
         void MakeProp(ref int w, ref int h, int ppage_w, int ppage_h, double dpage_w, double dpage_h)
         {
-            double ratio = (double)ppage_w / (double)dpage_w;
-            double heightRatio = (double)ppage_h / (double)dpage_h;
+            double ratio = ppage_w / dpage_w;
+            double heightRatio = ppage_h / dpage_h;
             if (ratio > heightRatio)
             {
-                ratio = (double)ppage_h / (double)dpage_h;
+                ratio = ppage_h / dpage_h;
             }
             // Convert.ToInt32 rounds to the nearest integer, so 792 times 3.92 gives 3105.88 and
             // becomes 3106.

@@ -330,8 +330,8 @@ namespace braleLix
                     if (result == DialogResult.OK)
                     {
                         pd.Print();
-                        _printername = p.PrinterSettings.PrinterName.ToString();
-                        pjstatus = new PrintJob_Status(Status.SUCCESS, p.PrinterSettings.PrinterName.ToString(), PrintAppEvent.PRINT, iError, "");
+                        _printername = p.PrinterSettings.PrinterName;
+                        pjstatus = new PrintJob_Status(Status.SUCCESS, p.PrinterSettings.PrinterName, PrintAppEvent.PRINT, iError, "");
                     }
 
                 }
@@ -479,7 +479,7 @@ namespace braleLix
                 Type net = Type.GetTypeFromProgID("WScript.Network");
                 object wshNetwork = Activator.CreateInstance(net);
 
-                net.InvokeMember("SetDefaultPrinter", System.Reflection.BindingFlags.InvokeMethod, null, wshNetwork, new object[] { (object)Printername });
+                net.InvokeMember("SetDefaultPrinter", System.Reflection.BindingFlags.InvokeMethod, null, wshNetwork, new object[] { Printername });
             }
             catch
             { 
@@ -632,7 +632,7 @@ namespace braleLix
             {
                 PrintQueue pq = DefaultPrintQueue();
                 PrintTicket pt = DefaultPrintTicket(pq);
-                PrintTicketConverter ptc = new PrintTicketConverter(pq.Name, (Int32)pq.ClientPrintSchemaVersion); 
+                PrintTicketConverter ptc = new PrintTicketConverter(pq.Name, pq.ClientPrintSchemaVersion); 
                 IntPtr hWnd = Utilities.GetDesktopWindow();
 
                 byte[] baDevMode = ptc.ConvertPrintTicketToDevMode(pt, BaseDevModeType.UserDefault); 

@@ -196,7 +196,7 @@ namespace braleLix
                     settings.SchedulerStartupDefaultAction = eScheduledDeliveries_DefaultProcessing.Print;
                     if (x.Element("SchedulerStartupDefaultAction") != null)
                     {
-                        string sx = (string)x.Element("SchedulerStartupDefaultAction").Value;
+                        string sx = x.Element("SchedulerStartupDefaultAction").Value;
                         settings.SchedulerStartupDefaultAction =   (eScheduledDeliveries_DefaultProcessing)Enum.Parse(typeof(eScheduledDeliveries_DefaultProcessing), sx, true);
                     }
                     else
@@ -398,7 +398,7 @@ namespace braleLix
                     foreach (var pa in printApps)
                     {
                         PrintAppSettings appSettings = new PrintAppSettings();
-                        if (pa.Element("printApp_ID") != null) appSettings.printApp_ID = (string)pa.Element("printApp_ID").Value;
+                        if (pa.Element("printApp_ID") != null) appSettings.printApp_ID = pa.Element("printApp_ID").Value;
                         if (pa.Element("isFavourite") != null) appSettings.isFavourite = (bool)pa.Element("isFavourite");
                         if (pa.Element("has_subscription") != null) appSettings.has_subscription = (bool)pa.Element("has_subscription");
                         if (pa.Element("isSubscriptionOn") != null) appSettings.isSubscriptionOn = (bool)pa.Element("isSubscriptionOn");
