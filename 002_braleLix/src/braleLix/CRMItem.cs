@@ -40,10 +40,6 @@ namespace braleLix
             Product_found = "";
             SerialNumber_found = "";
             Printername = "";
-            quality = quality;
-            duplex =duplex;
-            mediaSize = mediaSize;
-            color = color;
             initPCName();
             initRegionalSettings();
 

@@ -16,12 +16,9 @@ namespace braleLix
 
         public CRMList getCRMItems()
         {
-            CRMList crmList = new CRMList();
             CRMListDAC CRMListDACObj = new CRMListDAC();
 
-            crmList = (CRMListDACObj).getCRMList();
-
-            return crmList;
+            return CRMListDACObj.getCRMList();
         }
 
     }

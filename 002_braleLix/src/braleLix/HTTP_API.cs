@@ -108,7 +108,7 @@ namespace braleLix
             try
             {
                 SolteLor.record("START  : Perform RoverAPI_Get URL=[" + URL + "]");
-                 httpResponse = _httpClient.Get(URL);
+                httpResponse = _httpClient.Get(URL);
                 _roverRet = _roverRet.TranslateErrorCode(httpResponse);
                 // Only 200 counts as success here, so even a 204 is logged as an error and
                 // retStream stays null.
@@ -119,7 +119,7 @@ namespace braleLix
                 }
                 else
                 {
-                    string strErrDetails = _roverRet.formatError(httpResponse , URL); ;
+                    string strErrDetails = _roverRet.formatError(httpResponse , URL);
      
                     Utilities.LogException(strErrDetails);
                 }
@@ -149,8 +149,7 @@ namespace braleLix
             try
             {
                 SolteLor.record("START  : Perform RoverAPI_Get URL=[" + URL + "]");
-                HttpResponseMessage httpResponse = new HttpResponseMessage();
-                httpResponse = _httpClient.Get(URL);
+                HttpResponseMessage httpResponse = _httpClient.Get(URL);
                 _roverRet = _roverRet.TranslateErrorCode(httpResponse);
                 if (_roverRet == ROVER_RESULT.OK)
                 {
@@ -201,14 +200,14 @@ namespace braleLix
                     //This is to prevent excpetion being thrown when server returns "No Content"
                     if (_roverRet != ROVER_RESULT.NO_CONTENT)
                     {
-                        retStream = httpResponse.Content.ReadAsStream(); ;
+                        retStream = httpResponse.Content.ReadAsStream();
                     }
                 }
                 else
                 {
 
                     // The error log includes the posted XML as well as the URL.
-                    string strErrDetails = _roverRet.formatError(httpResponse, URL, postXmlcontent); ;
+                    string strErrDetails = _roverRet.formatError(httpResponse, URL, postXmlcontent);
 
                     Utilities.LogException("RoverAPI_Post : " + strErrDetails);
 
@@ -240,8 +239,7 @@ namespace braleLix
             try
             {
                 SolteLor.record("START  : Perform ROVER_API_POST URL=[" + URL + "]");
-                HttpResponseMessage httpResponse = new HttpResponseMessage();
-                httpResponse = _httpClient.Post(URL, "application/xml", HttpContent.Create(postXmlcontent.ToString()));
+                HttpResponseMessage httpResponse = _httpClient.Post(URL, "application/xml", HttpContent.Create(postXmlcontent.ToString()));
                 _roverRet = _roverRet.TranslateErrorCode(httpResponse);
                 if (_roverRet == expectedRoverResult ||
                     _roverRet == AlternativeExpectedRoverStatus)
@@ -256,7 +254,7 @@ namespace braleLix
                 }
                 else
                 {
-                    string strErrDetails = _roverRet.formatError(httpResponse, URL, postXmlcontent); ;
+                    string strErrDetails = _roverRet.formatError(httpResponse, URL, postXmlcontent);
 
                     Utilities.LogException("RoverAPI_Post : Error=" + strErrDetails);
                 }

@@ -209,8 +209,7 @@ namespace braleLix
             }
             catch (System.Exception ex)
             {
-                AppTrac_Exception appEx = new AppTrac_Exception("ERR_GetAppsFailed", ex);
-                throw appEx;
+                throw new AppTrac_Exception("ERR_GetAppsFailed", ex);
             }
             return returnval;
         }
@@ -230,8 +229,7 @@ namespace braleLix
             }
             catch (System.Exception ex)
             {
-                AppTrac_Exception appEx = new AppTrac_Exception("ERR_GetAppsFailed", ex);
-                throw appEx;
+                throw new AppTrac_Exception("ERR_GetAppsFailed", ex);
             }
             return returnval;
         }
@@ -261,8 +259,7 @@ namespace braleLix
             }
             catch (System.Exception ex)
             {
-                AppTrac_Exception appEx = new AppTrac_Exception("ERR_PreLoadPrintSampleimages", ex);
-                throw appEx;
+                throw new AppTrac_Exception("ERR_PreLoadPrintSampleimages", ex);
             }
             return returnval;
         }
@@ -292,8 +289,7 @@ namespace braleLix
             }
             catch (System.Exception ex)
             {
-                AppTrac_Exception appEx = new AppTrac_Exception("ERR_PreLoadPrintSampleimages", ex);
-                throw appEx;
+                throw new AppTrac_Exception("ERR_PreLoadPrintSampleimages", ex);
             }
             return returnval;
         }
@@ -324,8 +320,7 @@ namespace braleLix
             }
             catch (System.Exception ex)
             {
-                AppTrac_Exception appEx = new AppTrac_Exception("ERR_PreLoadPrintSampleimages", ex);
-                throw appEx;
+                throw new AppTrac_Exception("ERR_PreLoadPrintSampleimages", ex);
             }
             return returnval;
         }
@@ -381,36 +376,28 @@ namespace braleLix
                 switch (orderby)
                 {
                     case eOrderBy.eOrderBy_Alphabetically_Asc:
-                        NameComparer nc = new NameComparer(true);
-                        printApps.Sort(nc);
+                        printApps.Sort(new NameComparer(true));
                         break;
                     case eOrderBy.eOrderBy_Alphabetically_Des:
-                        NameComparer nc2 = new NameComparer(false);
-                        printApps.Sort(nc2);
+                        printApps.Sort(new NameComparer(false));
                         break;
                     case eOrderBy.eOrderBy_Date_Asc:
-                        DateComparer dc = new DateComparer(true);
-                        printApps.Sort(dc);
+                        printApps.Sort(new DateComparer(true));
                         break;
                     case eOrderBy.eOrderBy_Date_Desc:
-                        DateComparer dc2 = new DateComparer(false);
-                        printApps.Sort(dc2);
+                        printApps.Sort(new DateComparer(false));
                         break;
                     case eOrderBy.eOrderBy_Featured_Asc:
-                        FeaturedComparer fc = new FeaturedComparer(true);
-                        printApps.Sort(fc);
+                        printApps.Sort(new FeaturedComparer(true));
                         break;
                     case eOrderBy.eOrderBy_Featured_Des:
-                        FeaturedComparer fc2 = new FeaturedComparer(false);
-                        printApps.Sort(fc2);
+                        printApps.Sort(new FeaturedComparer(false));
                         break;
                     case eOrderBy.eOrderBy_Popular_Asc:
-                        PopularComparer pc = new PopularComparer(true);
-                        printApps.Sort(pc);
+                        printApps.Sort(new PopularComparer(true));
                         break;
                     case eOrderBy.eOrderBy_Popular_Des:
-                        PopularComparer pc2 = new PopularComparer(false);
-                        printApps.Sort(pc2);
+                        printApps.Sort(new PopularComparer(false));
                         break;
                     case eOrderBy.eOrderBy_SubscriptionDeliveryTime:
                         Utilities.LogException("xxx", "");
@@ -446,8 +433,7 @@ namespace braleLix
             }
             catch (System.Exception ex)
             {
-                AppTrac_Exception appEx = new AppTrac_Exception("ERR_GetAppsFailed", ex);
-                throw appEx;
+                throw new AppTrac_Exception("ERR_GetAppsFailed", ex);
             }
 
             return responseApp;
@@ -713,7 +699,6 @@ namespace braleLix
 
         public Publication_MetaData()
         {
-            String sDateNow = Utilities.Date_Now_Formatted().ToString();
             this.created_timestamp = Utilities.DateTimeToXMLDate(DateTime.MinValue); 
             this.last_updated_timestamp = Utilities.DateTimeToXMLDate(DateTime.MinValue); 
             this.schema_version = "0";
@@ -852,10 +837,8 @@ namespace braleLix
         public string end_date { get; set; }
         public Content_Window() 
         {
-            DateTime dtMin = DateTime.MinValue;
-            start_date = dtMin.ToString();
-            DateTime dtMax = DateTime.MaxValue;
-            end_date = dtMax.ToString();
+            start_date = DateTime.MinValue.ToString();
+            end_date = DateTime.MaxValue.ToString();
         
         }
     

@@ -42,8 +42,7 @@ namespace braleLix
         public PrintEvent getLastEvent(  )
         {
             PrintEventDAC dac = new PrintEventDAC();
-            PrintEvent retVal = dac.getLastEvent();
-            return retVal;            
+            return dac.getLastEvent();
 
         }
         #endregion
@@ -58,23 +57,15 @@ namespace braleLix
 
         public  PrintEventList getEvents( PrintAppEvent appEvent = PrintAppEvent.ALL, Status status = Status.ALL)
         {
-            PrintEventList retVal = new PrintEventList ();
-
             PrintEventListDAC eventListDAC = new PrintEventListDAC();
-            retVal = eventListDAC.getEvents(appEvent, status);
-
-            return retVal;
+            return eventListDAC.getEvents(appEvent, status);
         }
 
 
         public PrintEventList getEvents(int startcount, int count, PrintAppEvent appEvent = PrintAppEvent.ALL, Status status = Status.ALL)
         {
-            PrintEventList retVal = new PrintEventList ();
-
             PrintEventListDAC eventListDAC = new PrintEventListDAC();
-            retVal = eventListDAC.getEvents(startcount,count,appEvent, status);
-
-            return retVal;
+            return eventListDAC.getEvents(startcount,count,appEvent, status);
         }
 
     }

@@ -10,40 +10,25 @@ namespace braleLix
     public static PrintHistory getMostRecent(int count, PrintAppEvent appevent)
     {
 
-      PrintHistory ph = new PrintHistory();
-      PrintEventList pList = new PrintEventList();
+      PrintEventList pList = new PrintEventList().getEvents(0, count,appevent,Status.ALL);
 
-      pList = pList.getEvents(0, count,appevent,Status.ALL);
-
-      ph = convertToHistory(pList);
-
-      return ph;
+      return convertToHistory(pList);
     }
 
     public static PrintHistory getAll(PrintAppEvent appevent)
     {
 
-      PrintHistory ph = new PrintHistory();
-      PrintEventList pList = new PrintEventList();
+      PrintEventList pList = new PrintEventList().getEvents(appevent, Status.ALL);
 
-      pList = pList.getEvents(appevent, Status.ALL);
-
-      ph = convertToHistory(pList);
-
-      return ph;
+      return convertToHistory(pList);
     }
 
     public static PrintHistory getPrintHistoryByStatus(Status eStatus)
     {
 
-      PrintHistory ph = new PrintHistory();
-      PrintEventList pList = new PrintEventList();
+      PrintEventList pList = new PrintEventList().getEvents(PrintAppEvent.ALL, eStatus);
 
-      pList = pList.getEvents(PrintAppEvent.ALL, eStatus);
-
-      ph = convertToHistory(pList);
-
-      return ph;
+      return convertToHistory(pList);
 
 
 
@@ -52,14 +37,9 @@ namespace braleLix
     public static PrintHistory getPrintHistoryByStatus(int count,Status eStatus)
     {
 
-      PrintHistory ph = new PrintHistory();
-      PrintEventList pList = new PrintEventList();
+      PrintEventList pList = new PrintEventList().getEvents(0,count,PrintAppEvent.ALL, eStatus);
 
-      pList = pList.getEvents(0,count,PrintAppEvent.ALL, eStatus);
-
-      ph = convertToHistory(pList);
-
-      return ph;
+      return convertToHistory(pList);
 
 
 

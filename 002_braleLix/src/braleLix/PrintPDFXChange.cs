@@ -367,7 +367,7 @@ namespace braleLix
         private void m_DocToPrint_PrintPage(object sender, PrintPageEventArgs e)
         {
             IntPtr hDC = IntPtr.Zero;
-            PXCView36.PXCV_Lib36.PXV_CommonRenderParameters RP = new PXCView36.PXCV_Lib36.PXV_CommonRenderParameters(); ;
+            PXCView36.PXCV_Lib36.PXV_CommonRenderParameters RP = new PXCView36.PXCV_Lib36.PXV_CommonRenderParameters();
             try
             {
                 RP.WholePageRect = IntPtr.Zero;

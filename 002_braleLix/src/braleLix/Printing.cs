@@ -396,8 +396,7 @@ namespace braleLix
             // Get the default print queue.
             PrintQueue pq = localPrintServer.DefaultPrintQueue;
 
-            string pname = pq.Name;
-            return pname;
+            return pq.Name;
         }
 
         public static string GetPrinterModel(string printername="")

@@ -70,16 +70,14 @@ namespace braleLix
             }
             catch (System.Exception e)
             {
-                AppTrac_Exception apte = new AppTrac_Exception("ERR_DownloadCatalogFailed", e, "RoverPrintApp:RoverGet_Catalog", "");
-                throw apte;
+                throw new AppTrac_Exception("ERR_DownloadCatalogFailed", e, "RoverPrintApp:RoverGet_Catalog", "");
             }   
             finally
             {                     
                 networkStatus = this.RoverResult;
                 if (networkStatus != braleLix.ROVER_RESULT.OK)
                 {
-                    braleLix.ROVER_RESULT ss = networkStatus;
-                    UpdateUI("", ' ', 0, ss);
+                    UpdateUI("", ' ', 0, networkStatus);
                 }
 
             }
@@ -114,14 +112,12 @@ namespace braleLix
                     return PrintJobStatus;
                 }
 
-                braleLix.ROVER_RESULT ss = this.RoverResult;
-                UpdateUI(title + ": " + Utilities.GetResourceString("status_CreatingContent"), ' ', 0, ss);
+                UpdateUI(title + ": " + Utilities.GetResourceString("status_CreatingContent"), ' ', 0, this.RoverResult);
 
                 bool b = downloadRover_PublicationContent(false, out JobID, out downloadedfile,0,0);
                 if (b == true)
                 {
-                    braleLix.ROVER_RESULT ss2 = this.RoverResult;
-                    UpdateUI(Utilities.GetResourceString("status_RetrievedContent"), ' ', 0, ss2);
+                    UpdateUI(Utilities.GetResourceString("status_RetrievedContent"), ' ', 0, this.RoverResult);
 
                     SolteLor.record("Finished downloadRover_PublicationContent", false, "");
 
@@ -132,8 +128,7 @@ namespace braleLix
                                                             braleLix.eContentLocationType.LOCAL,
                                                             printApp_ID));
 
-                    braleLix.ROVER_RESULT ss3 = this.RoverResult;
-                    UpdateUI(Utilities.GetResourceString("status_PrintingContent"), ' ', 0, ss3);
+                    UpdateUI(Utilities.GetResourceString("status_PrintingContent"), ' ', 0, this.RoverResult);
 
                     SolteLor.record("Start Print functionality", false);
                     PrintJobStatus = base.printNow(UI_dlg); //print the content
@@ -156,15 +151,13 @@ namespace braleLix
 
             catch (AppTrac_Exception apte)
             {
-                braleLix.ROVER_RESULT ss = this.RoverResult;
-                UpdateUI(title + ": " + apte.Message, ' ', 0, ss);
+                UpdateUI(title + ": " + apte.Message, ' ', 0, this.RoverResult);
                 PrintJobStatus.status = Status.ERROR;
                 PrintJobStatus.serrmsg = apte.Message;
             }
             catch (System.Exception e)
             {
-                braleLix.ROVER_RESULT ss = this.RoverResult;
-                UpdateUI(title + ": " + Utilities.GetResourceString("ERR_PrintNow"), ' ', 0, ss);
+                UpdateUI(title + ": " + Utilities.GetResourceString("ERR_PrintNow"), ' ', 0, this.RoverResult);
                 new braleLix.AppTrac_Exception("ERR_PrintNow", e, "RoverPrintApp:printNow", "");
                 PrintJobStatus.status = Status.ERROR;
                 PrintJobStatus.serrmsg = Utilities.GetResourceString("ERR_PrintNow");
@@ -174,8 +167,7 @@ namespace braleLix
                 PrintJobStatus.setConnectionStatus(RoverResult);
                 if (this.RoverResult != ROVER_RESULT.OK && this.RoverResult != ROVER_RESULT.NO_CONTENT)
                 {
-                    braleLix.ROVER_RESULT ss = this.RoverResult;
-                    UpdateUI(title + ": " + Utilities.GetResourceString(this.RoverResult), ' ', 0, ss);
+                    UpdateUI(title + ": " + Utilities.GetResourceString(this.RoverResult), ' ', 0, this.RoverResult);
                 }
             }
 
@@ -254,8 +246,7 @@ namespace braleLix
                 PrintJobStatus.setConnectionStatus(this.RoverResult);
                 if (this.RoverResult != ROVER_RESULT.OK && this.RoverResult != ROVER_RESULT.NO_CONTENT)
                 {
-                    braleLix.ROVER_RESULT ss = this.RoverResult;
-                    UpdateUI(title + ": " + Utilities.GetResourceString(this.RoverResult), ' ', 0,ss);
+                    UpdateUI(title + ": " + Utilities.GetResourceString(this.RoverResult), ' ', 0, this.RoverResult);
                 }
             }
 
@@ -475,8 +466,7 @@ namespace braleLix
             catch (System.Exception e)
             {
 
-                AppTrac_Exception apte = new AppTrac_Exception("ERR_DownloadContentFailed", e, "", "");
-                throw apte;
+                throw new AppTrac_Exception("ERR_DownloadContentFailed", e, "", "");
 
             }
 
@@ -686,14 +676,12 @@ namespace braleLix
             catch (AppTrac_Exception a)
             {
                 Utilities.LogException("ERR_RoverGet_Catalog_timestamp", a);
-                string sserror = a.Message;
-                this.LogApiCall("Get_Catalog_timestamp", GetURLString, "", "", sserror, "");
+                this.LogApiCall("Get_Catalog_timestamp", GetURLString, "", "", a.Message, "");
             }
             catch (System.Exception e)
             {
                 new braleLix.AppTrac_Exception("ERR_RoverGet_Catalog_timestamp", e, PublicationReturnValues, "");
-                string sserror = e.Message;
-                this.LogApiCall("Get_Catalog_timestamp", GetURLString, "", "", sserror, "");
+                this.LogApiCall("Get_Catalog_timestamp", GetURLString, "", "", e.Message, "");
             }
             return retDate;
         }
@@ -735,15 +723,13 @@ namespace braleLix
                 }
                 catch (AppTrac_Exception apte)
                 {
-                    string sserror = apte.Message;
-                    this.LogApiCall("Get_Catalog", GetURLString, "", "", sserror, "");
+                    this.LogApiCall("Get_Catalog", GetURLString, "", "", apte.Message, "");
                     throw apte;
                 }
                 catch (System.Exception e)
                 {
                     AppTrac_Exception apte = new AppTrac_Exception("ERR_DownloadCatalogFailed", e, "", "");
-                    string sserror = e.Message;
-                    this.LogApiCall("Get_Catalog", GetURLString, "", "", sserror, "");
+                    this.LogApiCall("Get_Catalog", GetURLString, "", "", e.Message, "");
                     throw apte;
                 }
 
@@ -776,8 +762,7 @@ namespace braleLix
                 else
                 {
                     Utilities.LogException("RoverGet_CatalogImage:RoverAPI_Get: " + RoverResult.ToString(), printApp_ID);
-                    string sserror = "Error occurred retrieving image";
-                    this.LogApiCall("Get_Catalog_IMAGE", GetURLString, "", "", sserror, "");
+                    this.LogApiCall("Get_Catalog_IMAGE", GetURLString, "", "", "Error occurred retrieving image", "");
                 }
                 this.LogApiCall("Get_Catalog_IMAGE", GetURLString, "", "Retrieved image size ="+streamLength+" bytes", "", "");
 
@@ -1087,8 +1072,7 @@ namespace braleLix
             }
             catch (System.Exception e)
             {
-                ROVER_RESULT ss = this.RoverResult;
-                UpdateUI(title + ": Error " + Utilities.GetResourceString("Err_subscriptionPostJobStatus"), ' ', 0, ss);
+                UpdateUI(title + ": Error " + Utilities.GetResourceString("Err_subscriptionPostJobStatus"), ' ', 0, this.RoverResult);
                 Utilities.LogException("RoverPost_JobStatus", e, printApp_ID);
 
                 this.LogApiCall("Post_JobStatus", PostURLString, PostURLBody, "", e.Message);
@@ -1362,9 +1346,9 @@ namespace braleLix
 
             sPostBody += "<sections>";
 
-            foreach (Publication_Section ss in pSections)
+            foreach (Publication_Section section in pSections)
             {
-                sPostBody += "<section>" + ss.section_ID + "</section>";
+                sPostBody += "<section>" + section.section_ID + "</section>";
             }
             sPostBody += "</sections>";
 
@@ -1381,9 +1365,9 @@ namespace braleLix
 
             sPostBody += "<sections>";
 
-            foreach (Section ss in pSections)
+            foreach (Section section in pSections)
             {
-                sPostBody += "<section>" + ss.name + "</section>";
+                sPostBody += "<section>" + section.name + "</section>";
             }
             sPostBody += "</sections>";
 
@@ -1451,8 +1435,7 @@ namespace braleLix
                                                         printApp_ID));  
 
 
-                braleLix.ROVER_RESULT ss3 = this.RoverResult;
-                UpdateUI(Utilities.GetResourceString("status_PrintingContent"), ' ', 0, ss3);
+                UpdateUI(Utilities.GetResourceString("status_PrintingContent"), ' ', 0, this.RoverResult);
                 PrintJobStatus = base.printNow(UI_dlg);                
                
             }

@@ -174,8 +174,7 @@ namespace braleLix
         /// <returns></returns>
         static public bool IsLoggingTurnedOn()
         {
-            bool ret = SettingsDAC.IsLoggingTurnedOn("");
-            return ret;
+            return SettingsDAC.IsLoggingTurnedOn("");
         }
         /// <summary>
         /// Reads settings.xml file into the settings object

@@ -196,8 +196,7 @@ namespace braleLix
                     settings.SchedulerStartupDefaultAction = eScheduledDeliveries_DefaultProcessing.Print;
                     if (x.Element("SchedulerStartupDefaultAction") != null)
                     {
-                        string sx = x.Element("SchedulerStartupDefaultAction").Value;
-                        settings.SchedulerStartupDefaultAction =   (eScheduledDeliveries_DefaultProcessing)Enum.Parse(typeof(eScheduledDeliveries_DefaultProcessing), sx, true);
+                        settings.SchedulerStartupDefaultAction =   (eScheduledDeliveries_DefaultProcessing)Enum.Parse(typeof(eScheduledDeliveries_DefaultProcessing), x.Element("SchedulerStartupDefaultAction").Value, true);
                     }
                     else
                     {
@@ -651,8 +650,7 @@ namespace braleLix
 
                 sDebugInfo += "createXPrintAppsCollection:" + Environment.NewLine;
                 XElement printApps = createXPrintAppsCollection(settings);
-                IEnumerable<XElement> x0 = xdocument.Descendants("printApps");
-                if (x0.Count() > 0)
+                if (xdocument.Descendants("printApps").Count() > 0)
                 {
                     xdocument.Descendants("printApps").Single().ReplaceWith(printApps);
                 }
@@ -663,8 +661,7 @@ namespace braleLix
 
                 sDebugInfo += "createXPrintersCollection:" + Environment.NewLine;
                 XElement printer = createXPrintersCollection(settings);
-                IEnumerable<XElement> x = xdocument.Descendants("printers");
-                if (x.Count() > 0)
+                if (xdocument.Descendants("printers").Count() > 0)
                 {
                     xdocument.Descendants("printers").Single().ReplaceWith(printer);
                 }

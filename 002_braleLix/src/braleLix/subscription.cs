@@ -300,7 +300,7 @@ namespace braleLix
 
             DateTime dtNow = DateTime.Now;
             if ((dtNow >= dtPrefetchTime) && (dtNow <= dtOverdueTime))
-            { bReady = true; sResult += " => Ready to prefetch"; ; }
+            { bReady = true; sResult += " => Ready to prefetch"; }
             else
             { sResult += " => NOT Ready to prefetch"; }
 
