@@ -129,7 +129,7 @@ namespace braleLix
 
                 if (prefetchDateTime.Hour >= 1)
                 {
-                    prefetchDateTime = prefetchDateTime - TimeSpan.FromHours(1);
+                    prefetchDateTime = prefetchDateTime - Utilities.GetSubscription_PrefetchTime();
                     prefetchTime = prefetchDateTime.Hour.ToString().PadLeft(2, '0') + ":" + prefetchDateTime.Minute.ToString().PadLeft(2, '0') + ":" + prefetchDateTime.Second.ToString().PadLeft(2, '0');
                 }
 

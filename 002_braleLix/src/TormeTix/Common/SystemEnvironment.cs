@@ -194,8 +194,7 @@ namespace TormeTix.Common
                 {
                     if (principal.IsInRole(item))
                     {
-                        const string WhiteSpace = " ";
-                        roles = roles + item + WhiteSpace;
+                        roles = roles + item + TormeTixCommonMethods.WhiteSpace;
                     }
                 }
             }
