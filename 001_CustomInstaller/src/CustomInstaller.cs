@@ -136,14 +136,14 @@ namespace CustomInstaller
             {
                 LogInfo(Environment.NewLine+Environment.NewLine+"START deleteWindowsTasks().."+Environment.NewLine+Environment.NewLine);
                
-                braleLix.Settings r = new braleLix.Settings("");
-                pubID = r.Rover_PrintAppID;
+                braleLix.Settings settings = new braleLix.Settings("");
+                pubID = settings.Rover_PrintAppID;
                 _AppName = braleLix.Utilities.getApplicationName("");
 
-                WindowsScheduler win = new WindowsScheduler(pubID, _AppName);
+                WindowsScheduler scheduler = new WindowsScheduler(pubID, _AppName);
                 LogTofile("deleteWindowsTasks(5): " + Environment.NewLine + "CALL win.DeleteTasks(pubID, _AppName); " + Environment.NewLine + "pubID=" + pubID + Environment.NewLine + "_AppName=" + _AppName + Environment.NewLine);
                
-                win.DeleteTasks(pubID, _AppName);
+                scheduler.DeleteTasks(pubID, _AppName);
             }
             catch (Exception ex)
             {
@@ -215,8 +215,8 @@ namespace CustomInstaller
 
         private void CustomInstaller_BeforeUninstall(object sender, InstallEventArgs e)
         {
-            braleLix.Settings r = new braleLix.Settings("");
-            pubID = r.Rover_PrintAppID;
+            braleLix.Settings settings = new braleLix.Settings("");
+            pubID = settings.Rover_PrintAppID;
 
             LogTofile("CustomInstaller_BeforeUninstall(): Get Pub ID..");
         }
