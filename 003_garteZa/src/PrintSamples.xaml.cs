@@ -96,7 +96,7 @@ namespace garteZa
             for (int nIndex = 0; nIndex < _nImageCount; nIndex++)
             {
 
-                if (sImagePath == _images[nIndex].ToString())
+                if (sImagePath == _images[nIndex])
                 {
                     nResult = nIndex;
                     break;

@@ -55,12 +55,10 @@ namespace garteZa.dialogs
                 pAppSettings = _settings.GetPrintAppSettings(id);
                 scheduledDeliveryGrid.DataContext = pAppSettings;
 
-                bool on = pAppSettings.isSubscriptionOn;
-
             }
             catch (Exception ex) 
             { 
-                MessageBox.Show(ex.Message.ToString()); 
+                MessageBox.Show(ex.Message); 
             }
 
         }
