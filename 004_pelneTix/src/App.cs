@@ -46,8 +46,8 @@ namespace pelneTix
                     extractStartUpParams(e);
 
                     // check for connection to network upon app startup [upon login]
-                    braleLix.HTTP_API _httpapi = new braleLix.HTTP_API();
-                    if (!_httpapi.CheckConnection())
+                    braleLix.HTTP_API httpApi = new braleLix.HTTP_API();
+                    if (!httpApi.CheckConnection())
                     {
                         DEBUG_MESSAGE("ERROR : Internet connection Not Found : Waiting 1 minute and retrying");
                         Thread.Sleep(new TimeSpan(0, 1, 0));  // blocking call for 1 minutes waiting for network connection to be established
@@ -121,8 +121,8 @@ namespace pelneTix
                 braleLix.Settings settings = new braleLix.Settings("");
                 bool bShow = settings.SchedulerStartup_ShowPrintDialog;
                 //Make sure our app has not yet expired
-                Catalog _catalog = new Catalog();
-                braleLix.PrintApp activeApp = _catalog.getApp(settings.Rover_PrintAppID);
+                Catalog catalog = new Catalog();
+                braleLix.PrintApp activeApp = catalog.getApp(settings.Rover_PrintAppID);
                 if (activeApp.ExpiryDate.ToUniversalTime() < DateTime.Now.ToUniversalTime())
                 {
                     ShutDownScheduler();
@@ -132,7 +132,7 @@ namespace pelneTix
                 if (bShow)  // bShow = true, display the small advanced schedule dialog
                 {
                     ScheduledSubcriptions missedSubs = new ScheduledSubcriptions();
-                    int iNumMissedSubs = missedSubs.InitMissedSubscriptions();
+                    missedSubs.InitMissedSubscriptions();
                     DEBUG_MESSAGE("CONTOSO APPTRAC SCHEDULER : DoLogOnCheck :  CheckMissedDeliveries() => {found " + missedSubs.Count() + "  missed subscriptions }");
                     if (missedSubs.Count() > 0)
                     {
@@ -155,7 +155,6 @@ namespace pelneTix
             }
             catch (Exception e)
             {
-                LogMessage logfile = new LogMessage();
                 Utilities.LogException("CheckMissedDeliveries", e, "");
                 ShutDownScheduler();
 
@@ -205,10 +204,10 @@ namespace pelneTix
                     _bAllPrintsProcessed = true;
                 }
 
-                int iNumMissedRefTure = prefetch_subs.InitSubsForPrefetch(missed_subs);
+                int iNumPrefetchSubs = prefetch_subs.InitSubsForPrefetch(missed_subs);
                 DEBUG_MESSAGE("ScheduledDelivery() {Found " + prefetch_subs.Count() + "  prefetchable subscriptions }");
 
-                if (iNumMissedRefTure > 0)
+                if (iNumPrefetchSubs > 0)
                     prefetch_subs.PreFetchAll(new UpdateUI_Delegate(PreFetchStatus_Callback));
                 else
                 {
@@ -245,8 +244,8 @@ namespace pelneTix
             try
             {
                 //Test : just do a getApp() call to get app expiry
-                Catalog _catalog = new Catalog();
-                braleLix.PrintApp activeApp = _catalog.getApp(_settings.Rover_PrintAppID);
+                Catalog catalog = new Catalog();
+                braleLix.PrintApp activeApp = catalog.getApp(_settings.Rover_PrintAppID);
                 if (activeApp != null)
                 {
                     if (activeApp.ExpiryDate.ToUniversalTime() < DateTime.Now.ToUniversalTime())
@@ -276,9 +275,9 @@ namespace pelneTix
             ROVER_RESULT result = ROVER_RESULT.UNKNOWN_ERROR;
             try
             {
-                Catalog _catalog = new Catalog();
+                Catalog catalog = new Catalog();
                 //this might lead to 2 catalogs being downloaded(one for login and one for actual downloads)
-                result = _catalog.DownloadCatalog(group, null);
+                result = catalog.DownloadCatalog(group, null);
             }
             catch (Exception e)
             {
@@ -357,14 +356,14 @@ namespace pelneTix
 
         public void DEBUG_MESSAGE(string mess)
         {
-            string s1 = "APPTRAC SCHEDULER : ";
+            string sLog = "APPTRAC SCHEDULER : ";
             if (_sStartUpType != "")
             {
-                s1 += "[sStartUpType=" + _sStartUpType + "] ";
+                sLog += "[sStartUpType=" + _sStartUpType + "] ";
             }
-            s1 += mess;
+            sLog += mess;
             LogMessage logfile = new  braleLix.LogMessage();
-           logfile.WriteDebugEntry(s1, _sAppID);
+           logfile.WriteDebugEntry(sLog, _sAppID);
         }
 
         //===========================================================================
@@ -373,8 +372,8 @@ namespace pelneTix
         /// </summary>
         public void TEST()
         {
-            Catalog _catalog = new braleLix.Catalog();
-            _catalog.DownloadCatalog(_settings.Rover_GroupID, null);
+            Catalog catalog = new braleLix.Catalog();
+            catalog.DownloadCatalog(_settings.Rover_GroupID, null);
         }
 
 

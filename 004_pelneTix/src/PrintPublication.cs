@@ -11,14 +11,14 @@ namespace pelneTix
             PrintJob_Status printedJobstatus = null;
             try
             {
-                PrintApp App = catalog.getApp(AppID);
+                PrintApp app = catalog.getApp(AppID);
                 Run_PrintNow_Delegate runPrintNow = new Run_PrintNow_Delegate(Run_PrintNow);
-                runPrintNow.BeginInvoke(App, UIstatusCallback,
-                        (isyncResult) =>
+                runPrintNow.BeginInvoke(app, UIstatusCallback,
+                        (asyncResult) =>
                         {
                             try
                             {
-                                printedJobstatus = runPrintNow.EndInvoke(isyncResult);
+                                printedJobstatus = runPrintNow.EndInvoke(asyncResult);
                             }
                             catch (AppTrac_Exception ex)
                             {

@@ -41,17 +41,17 @@ namespace pelneTix
             }
             return iCount;
         }
-        public int InitSubsForPrefetch(ScheduledSubcriptions SchedSubsToExclue = null)
+        public int InitSubsForPrefetch(ScheduledSubcriptions SchedSubsToExclude = null)
         {
             int iCount = 0;
-            Subscriptions suspended = null;
+            Subscriptions exclude = null;
             try
             {
-                if (SchedSubsToExclue != null)
+                if (SchedSubsToExclude != null)
                 {
-                    suspended = SchedSubsToExclue.Subs;
+                    exclude = SchedSubsToExclude.Subs;
                 }
-                _subs = new Subscriptions().GetPrefetchable_Subscriptions(suspended);
+                _subs = new Subscriptions().GetPrefetchable_Subscriptions(exclude);
                 iCount = _subs.Count();
             }
             catch (Exception e)
@@ -71,8 +71,8 @@ namespace pelneTix
                 for (int i = 0; i < iCount_subsToPrint; ++i)
                 {
                     Subscription sub = _subs[i];
-                    PrintApp App = _catalog.getApp(sub);
-                    if (App.ExpiryDate.ToUniversalTime() < DateTime.Now.ToUniversalTime())
+                    PrintApp app = _catalog.getApp(sub);
+                    if (app.ExpiryDate.ToUniversalTime() < DateTime.Now.ToUniversalTime())
                     {
                         UIstatusCallback?.Invoke(Resource.err_expired, false, null, true);
                         // An expired one is processed too, so the last one processed still reports all done.
@@ -84,12 +84,12 @@ namespace pelneTix
                     else
                     {
                         Run_PrintSubscription_Delegate runSub = new Run_PrintSubscription_Delegate(Run_PrintSubscription);
-                        runSub.BeginInvoke(App, sub, sub.printer_name, UIstatusCallback,
-                                (isyncResult) =>
+                        runSub.BeginInvoke(app, sub, sub.printer_name, UIstatusCallback,
+                                (asyncResult) =>
                                 {
                                     try
                                     {
-                                        printedJobstatus = runSub.EndInvoke(isyncResult);
+                                        printedJobstatus = runSub.EndInvoke(asyncResult);
                                         if (Interlocked.Increment(ref iSubsProcessed) >= iCount_subsToPrint)
                                         {
                                             UIstatusCallback("", true, null, false);
@@ -125,19 +125,19 @@ namespace pelneTix
             try
             {
                 int iSubsProcessed = 0;
-                int iCount_subsToPretch = _subs.Count;
-                for (int i = 0; i < iCount_subsToPretch; ++i)
+                int iCount_subsToPrefetch = _subs.Count;
+                for (int i = 0; i < iCount_subsToPrefetch; ++i)
                 {
                     Subscription sub = _subs[i];
-                    PrintApp App = _catalog.getApp(sub);
+                    PrintApp app = _catalog.getApp(sub);
                     Run_PrefetchSubscription_Delegate runSub = new Run_PrefetchSubscription_Delegate(Run_PrefetchSubscription);
-                    runSub.BeginInvoke(App, sub, UIstatusCallback,
-                            (isyncResult) =>
+                    runSub.BeginInvoke(app, sub, UIstatusCallback,
+                            (asyncResult) =>
                             {
                                 try
                                 {
-                                    jobID = runSub.EndInvoke(isyncResult);
-                                    if (Interlocked.Increment(ref iSubsProcessed) >= iCount_subsToPretch)
+                                    jobID = runSub.EndInvoke(asyncResult);
+                                    if (Interlocked.Increment(ref iSubsProcessed) >= iCount_subsToPrefetch)
                                     {
                                         UIstatusCallback("", true, null, false);
                                     }
@@ -171,7 +171,6 @@ namespace pelneTix
             PrintJob_Status printedJobstatus = null;
             try
             {
-                PrintApp App = _catalog.getApp(sub);
                 PrintApp app = _catalog.getApp(sub);
                 if (app.ExpiryDate.ToUniversalTime() < DateTime.Now.ToUniversalTime())
                 {
@@ -180,12 +179,12 @@ namespace pelneTix
                 else
                 {
                     Run_PrintSubscription_Delegate runSub = new Run_PrintSubscription_Delegate(Run_PrintSubscription);
-                    runSub.BeginInvoke(App, sub, "", UIstatusCallback,
-                            (isyncResult) =>
+                    runSub.BeginInvoke(app, sub, "", UIstatusCallback,
+                            (asyncResult) =>
                             {
                                 try
                                 {
-                                    printedJobstatus = runSub.EndInvoke(isyncResult);
+                                    printedJobstatus = runSub.EndInvoke(asyncResult);
                                 }
                                 catch (AppTrac_Exception ex)
                                 {
@@ -239,12 +238,12 @@ namespace pelneTix
         private string Run_PrefetchSubscription(PrintApp app, Subscription sub, UpdateUI_Delegate UIstatusCallback)
         {
             string jobId = "";
-            string msg = "";
+            string tempfileLocation = "";
             try
             {
                 if (Thread.CurrentThread.Name == null)
                     Thread.CurrentThread.Name = "Thread_Prefetch_" + sub.printApp_ID;
-                app.PreFetchSubscriptionContent(sub, ref jobId, ref msg, UIstatusCallback);
+                app.PreFetchSubscriptionContent(sub, ref jobId, ref tempfileLocation, UIstatusCallback);
             }
             catch (AppTrac_Exception ex)
             {

@@ -45,9 +45,9 @@ namespace pelneTix
 
 			_settings = new braleLix.Settings("");
 			string sPrintAppID = _settings.Rover_PrintAppID;
-			Catalog _catatlog = new Catalog();
-			PrintApp _papp = _catatlog.getApp(sPrintAppID);
-			garteZa_SchedulerWindow.DataContext = _papp;
+			Catalog catalog = new Catalog();
+			PrintApp papp = catalog.getApp(sPrintAppID);
+			garteZa_SchedulerWindow.DataContext = papp;
 
 			//Run prefetches upon load
 			doPrefetches();
@@ -190,8 +190,8 @@ namespace pelneTix
 		{
 			_bAllPrefetchsProcessed = false;
 			ScheduledSubcriptions prefetch_subs = new ScheduledSubcriptions();
-			int iNumMissedRefTure = prefetch_subs.InitSubsForPrefetch(null);
-			if (iNumMissedRefTure > 0)
+			int iNumPrefetchSubs = prefetch_subs.InitSubsForPrefetch(null);
+			if (iNumPrefetchSubs > 0)
 				prefetch_subs.PreFetchAll(new UpdateUI_Delegate(PreFetchStatus_Callback));
 			else
 			{   //In case no prefetch subs are found mark as true.
@@ -221,9 +221,9 @@ namespace pelneTix
 				}
 
 
-				int iNumMissedRefTure = prefetch_subs.InitSubsForPrefetch(null);
-				sMsg += "numprefetchSubs = " + iNumMissedRefTure.ToString() + Environment.NewLine;
-				if (iNumMissedRefTure > 0)
+				int iNumPrefetchSubs = prefetch_subs.InitSubsForPrefetch(null);
+				sMsg += "numprefetchSubs = " + iNumPrefetchSubs.ToString() + Environment.NewLine;
+				if (iNumPrefetchSubs > 0)
 					prefetch_subs.PreFetchAll(new UpdateUI_Delegate(PreFetchStatus_Callback));
 				else
 				{   //In case no prefetch subs are found mark as true.
@@ -259,7 +259,6 @@ namespace pelneTix
 			catch (Exception ex)
 			{
 				MessageBox.Show(ex.ToString());
-				LogMessage logfile = new LogMessage();
 				Utilities.LogException("Error : Print ALL", ex, "");
 			}
 
@@ -275,24 +274,24 @@ namespace pelneTix
 				if (_catalog == null)
 					_catalog = new Catalog();
 				sMsg += "Get sub for pubid=" + sPrintAppID + ";" + Environment.NewLine;
-				Subscriptions _subs = new Subscriptions();
-				Subscription _sub = _subs.GetSubscriptionBy_PubID(sPrintAppID);
-				if (_sub == null)
+				Subscriptions subs = new Subscriptions();
+				Subscription sub = subs.GetSubscriptionBy_PubID(sPrintAppID);
+				if (sub == null)
 				{
 					Utilities.LogException("Unable To find Subscription!!!" + Environment.NewLine + sMsg, "");
 					return;
 				}
 				else
 				{
-					_missedsubs.printSubscriptionWithDialog(_sub, new UpdateUI_Delegate(PrintStatus_Callback));
-					sMsg += "Sub found : last printed on " + _sub.date_lastPrinted.ToString();
+					_missedsubs.printSubscriptionWithDialog(sub, new UpdateUI_Delegate(PrintStatus_Callback));
+					sMsg += "Sub found : last printed on " + sub.date_lastPrinted.ToString();
 					Utilities.LogMessage(sMsg, "", true);
 				}
 			}
 			catch (Exception ex)
 			{
 				braleLix.Utilities.LogException(sMsg, ex, "");
-				MessageBox.Show(ex.Message.ToString());
+				MessageBox.Show(ex.Message);
 			}
 		}
 
@@ -387,22 +386,22 @@ namespace pelneTix
 				if (_catalog == null)
 					_catalog = new Catalog();
 				sMsg += "Get sub for pubid=" + sPrintAppID + ";" + Environment.NewLine;
-				Subscriptions _subs = new Subscriptions();
-				Subscription _sub = _subs.GetSubscriptionBy_PubID(sPrintAppID);
-				if (_sub == null)
+				Subscriptions subs = new Subscriptions();
+				Subscription sub = subs.GetSubscriptionBy_PubID(sPrintAppID);
+				if (sub == null)
 				{
 					Utilities.LogException("Unable To find Subscription!!!" + Environment.NewLine + sMsg, "");
 					return;
 				}
-				_sub.SkipPrintsDue();
-				Utilities.LogMessage(sMsg + "Sub found : last printed on " + _sub.date_lastPrinted.ToString(), "", true);
+				sub.SkipPrintsDue();
+				Utilities.LogMessage(sMsg + "Sub found : last printed on " + sub.date_lastPrinted.ToString(), "", true);
 				//Update UI after process is complete
 				updateDisplay();
 			}
 			catch (Exception ex)
 			{
 				braleLix.Utilities.LogException(sMsg, ex, "");
-				MessageBox.Show(ex.Message.ToString());
+				MessageBox.Show(ex.Message);
 			}
 		}
 		private void txtStatus_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)

@@ -44,8 +44,7 @@ namespace pelneTix
                 {
                     if (parameter.ToString() == "cmbHour")
                     {
-                        int i = SchedPrintTime.Hour;
-                        return i.ToString().PadLeft(2, '0');
+                        return SchedPrintTime.Hour.ToString().PadLeft(2, '0');
                     }
                     else if (parameter.ToString() == "cmbMin")
                     {
@@ -89,7 +88,7 @@ namespace pelneTix
                 {
                     SchedDays.Add(new Day(parameter.ToString()));
                 }
-                return (Object)SchedDays;
+                return SchedDays;
             }
             else if (targetType.Equals(typeof(DateTime)))
             {

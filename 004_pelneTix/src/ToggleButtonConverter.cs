@@ -17,8 +17,7 @@ namespace pelneTix
             {
                 if (parameter != null && parameter.ToString() == "toggleButtonSuspend")
                 {
-                    string s = (bool)value ? Resource.suspend : Resource.suspend_on;
-                    return s;
+                    return (bool)value ? Resource.suspend : Resource.suspend_on;
                 }
                 else
                 {
