@@ -46,10 +46,10 @@ namespace tellaLin
 
             Catalog cat = new Catalog();
             bool checkUpdate = cat.Updater_ShouldIUpdateSoftware();
-            Settings sett = new Settings("");
-            PrintApp Objapp = cat.getApp(sett.Rover_PrintAppID);
+            Settings settings = new Settings("");
+            PrintApp app = cat.getApp(settings.Rover_PrintAppID);
 
-            if (!checkUpdate || Objapp.ExpiryDate.ToUniversalTime() < System.DateTime.Now.ToUniversalTime())
+            if (!checkUpdate || app.ExpiryDate.ToUniversalTime() < System.DateTime.Now.ToUniversalTime())
             {
 
                 ShutDownUpdater();

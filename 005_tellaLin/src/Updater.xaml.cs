@@ -20,11 +20,10 @@ namespace tellaLin
         {
             
             InitializeComponent();
-            Settings sett = new Settings("");
-            string appid = sett.Rover_PrintAppID;
-            PrintApp DisplayApp = new Catalog().getApp(appid);
+            Settings settings = new Settings("");
+            PrintApp displayApp = new Catalog().getApp(settings.Rover_PrintAppID);
 
-            gridSplash.DataContext = DisplayApp;
+            gridSplash.DataContext = displayApp;
             HeadingGrid.DataContext = cat;
             initUpdaterTextStatus();
         }
@@ -74,11 +73,11 @@ namespace tellaLin
             try
             {
                 Run_Updater_Delegate objdelegate = DownloadUpdate;
-                objdelegate.BeginInvoke(UIstatusCallback, delegate(IAsyncResult isyncResult)
+                objdelegate.BeginInvoke(UIstatusCallback, delegate(IAsyncResult asyncResult)
                 {
                     try
                     {
-                        updaterPath = objdelegate.EndInvoke(isyncResult);
+                        updaterPath = objdelegate.EndInvoke(asyncResult);
                         if (updaterPath != "")
                                 runupdater(updaterPath);
                        
@@ -150,11 +149,11 @@ namespace tellaLin
             // Enter the executable to run, including the complete path
             start.FileName = updaterPath;
 
-            var vp = new Process();
-            vp.StartInfo = start;
+            var process = new Process();
+            process.StartInfo = start;
             //Start updater
-            vp.Start();
-            vp.Dispose();
+            process.Start();
+            process.Dispose();
 
             this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, (System.Action)(() =>
             {
