@@ -8,7 +8,7 @@ namespace braleLix
         // An update frequency holding this word runs the updater at logon rather than every n days.
         public const string Updater_Login = "login";
 
-        // The updater program (005_tellaLin).
+        // The updater program (tellaLin/).
         public const string UpdaterName = "tellaLin";
     }
 }
